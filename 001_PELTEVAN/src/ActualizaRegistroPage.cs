@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Xamarin.Forms;
 
 namespace PELTEVAN
@@ -618,7 +617,7 @@ namespace PELTEVAN
 					// it was.
 					if (this.pickerEducacion.SelectedIndex >= 0) {
 						select = listTIPONIVELEDUCATIVO.Find (EsNivelSeleccionado);
-						personaActual.nivelEducativo = select.NEDU_ID;
+						personaActual.nivelEducativo = (Int32)select.NEDU_ID;
 					}
 
 					pais = listPAISES.Find (EsPaisSeleccionado);

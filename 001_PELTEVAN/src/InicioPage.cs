@@ -371,7 +371,7 @@ namespace PELTEVAN
             {
                 App.getInstance().indicadorOn();
                 // The busy indicator is switched off on both the success and the failure path.
-                var autenticado = await Sesion.GetInstance().Autenticar(login.GetText(), clave.GetText());
+                var autenticado = await Sesion.GetInstance().Autenticar((string)login.GetText(), (string)clave.GetText());
 
                 if (autenticado)
                 {

@@ -4,16 +4,12 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
-using Android.Widget;
 using Xamarin.Forms;
-using Android.InputMethodServices;
 using System.IO;
 using Android.Provider;
 using Android.Net;
 using Android.Database;
-using Android.Renderscripts;
 using Java.IO;
-using Android.Database.Sqlite;
 
 
 

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Android.App;
+using PELTEVAN;
+using PELTEVAN.Droid;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PELTEVAN.Tests
+{
+	/// <summary>
+	/// The phone: starts MainActivity the launcher's way and does what a person's touch does.
+	/// </summary>
+	public class Telefono : IDisposable
+	{
+		static bool iniciado;
+
+		public MainActivity actividad = new MainActivity();
+
+		static Telefono()
+		{
+			// A fresh home folder, so the local database starts empty.
+			string home = Path.Combine(Path.GetTempPath(), "peltevan-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(home);
+			Environment.SetEnvironmentVariable("HOME", home);
+		}
+
+		/// <param name="primeraVez">The local data of earlier tests is removed first, as on a new install.</param>
+		public Telefono(bool primeraVez = false)
+		{
+			if (primeraVez && iniciado)
+			{
+				EnPrincipal(() =>
+				{
+					Sesion.GetInstance().cerrarSesion();
+					PeltevanDatabase database = PeltevanDatabase.getInstance();
+					database.deleteAllTable<GENERAL>();
+					database.deleteAllTable<TEXTOSMOVIL>();
+					database.deleteAllTable<Memoria>();
+				});
+			}
+			iniciado = true;
+			EnPrincipal(() =>
+			{
+				Instrumentation.CallActivityOnCreate(actividad, null);
+				Instrumentation.CallActivityOnStart(actividad);
+				Instrumentation.CallActivityOnResume(actividad);
+			});
+		}
+
+		public void Dispose()
+		{
+			foreach (var dialogo in Forms.Dialogs.Reverse())
+				Forms.Answer(dialogo.Buttons.Last());
+			Instrumentation.CallActivityOnPause(actividad);
+			Instrumentation.CallActivityOnStop(actividad);
+		}
+
+		public static void EnPrincipal(Action accion)
+		{
+			Instrumentation.RunOnMainSync(accion);
+		}
+
+		public static void Esperar(Func<bool> condicion, string que)
+		{
+			var limite = DateTime.Now.AddSeconds(20);
+			while (true)
+			{
+				bool listo = false;
+				EnPrincipal(() => listo = condicion());
+				if (listo)
+					return;
+				if (DateTime.Now > limite)
+					throw new TimeoutException("Se esperaba: " + que);
+				Thread.Sleep(20);
+			}
+		}
+
+		public Page Pagina
+		{
+			get { return actividad.ShownPage; }
+		}
+
+		public Page EsperarPagina(string titulo)
+		{
+			Esperar(() => Pagina != null && Pagina.Title == titulo && !Forms.Dialogs.Any(), "la página " + titulo);
+			return Pagina;
+		}
+
+		/// <summary>Waits for an open dialog whose title or message holds the text.</summary>
+		public static Forms.Dialog EsperarDialogo(string texto)
+		{
+			Forms.Dialog dialogo = null;
+			Esperar(() => (dialogo = Forms.Dialogs.LastOrDefault(d => (d.Title + "\n" + d.Message).Contains(texto))) != null, "el diálogo " + texto);
+			return dialogo;
+		}
+
+		public static void Responder(string boton)
+		{
+			Forms.Answer(boton);
+		}
+
+		public static IEnumerable<Element> Vistas(Element raiz)
+		{
+			yield return raiz;
+			foreach (var hijo in ((IElementController)raiz).LogicalChildren.ToList())
+				foreach (var vista in Vistas(hijo))
+					yield return vista;
+		}
+
+		public T Buscar<T>(Func<T, bool> condicion) where T : Element
+		{
+			T encontrado = null;
+			Esperar(() => (encontrado = Vistas(Pagina).OfType<T>().FirstOrDefault(v => (!(v is VisualElement ve) || ve.IsVisible) && condicion(v))) != null, "una vista " + typeof(T).Name);
+			return encontrado;
+		}
+
+		public void Tocar(string boton)
+		{
+			var encontrado = Buscar<Button>(b => b.Text == boton && b.IsEnabled);
+			EnPrincipal(() => ((IButtonController)encontrado).SendClicked());
+		}
+
+		/// <summary>Opens the toolbar menu and gives its action sheet.</summary>
+		public Forms.Dialog AbrirMenu()
+		{
+			EnPrincipal(() => ((IMenuItemController)Application.Current.MainPage.ToolbarItems[0]).Activate());
+			return EsperarDialogo(App.LBL_BTN_MENU);
+		}
+	}
+}
