@@ -258,6 +258,8 @@ namespace Android.App
 
 		static Instrumentation()
 		{
+			// Android gives each app its own files folder, the one that Personal names there.
+			Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 			mainThread = new Thread(Loop) { IsBackground = true, Name = "main" };
 			mainThread.Start();
 		}
