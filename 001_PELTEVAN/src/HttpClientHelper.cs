@@ -10,9 +10,9 @@ namespace PELTEVAN
 {
     public class HttpClientHelper
     {
-        public static string IP_SERVER_SOLIC = "http://www.copyright-office.example";
+        public static string IP_SERVER_SOLIC = Environment.GetEnvironmentVariable("PELTEVAN_SERVER") ?? "http://www.copyright-office.example";
 
-        public static string IP_SERVER_LOGIN = "http://www.copyright-office.example";
+        public static string IP_SERVER_LOGIN = Environment.GetEnvironmentVariable("PELTEVAN_SERVER") ?? "http://www.copyright-office.example";
 
         public static string URL_SERVER = IP_SERVER_SOLIC+"/PeltevanServices/";
 

@@ -28,6 +28,7 @@ namespace PELTEVAN.Tests
 			string home = Path.Combine(Path.GetTempPath(), "peltevan-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("HOME", home);
+			Servidor.Iniciar();
 		}
 
 		/// <param name="primeraVez">The local data of earlier tests is removed first, as on a new install.</param>
@@ -118,6 +119,26 @@ namespace PELTEVAN.Tests
 			T encontrado = null;
 			Esperar(() => (encontrado = Vistas(Pagina).OfType<T>().FirstOrDefault(v => (!(v is VisualElement ve) || ve.IsVisible) && condicion(v))) != null, "una vista " + typeof(T).Name);
 			return encontrado;
+		}
+
+		public void Escribir(string placeholder, string texto)
+		{
+			var entrada = Buscar<Entry>(e => e.Placeholder == placeholder);
+			EnPrincipal(() => entrada.Text = texto);
+		}
+
+		public void Elegir(string titulo, string opcion)
+		{
+			var picker = Buscar<Picker>(p => p.Title == titulo && p.Items.Contains(opcion));
+			EnPrincipal(() => picker.SelectedIndex = picker.Items.IndexOf(opcion));
+		}
+
+		public void IniciarSesion(string correo, string clave)
+		{
+			EsperarPagina("Bienvenido");
+			Escribir("Correo", correo);
+			Escribir("Clave", clave);
+			Tocar("Ingresar");
 		}
 
 		public void Tocar(string boton)
