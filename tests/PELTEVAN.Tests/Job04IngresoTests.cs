@@ -18,6 +18,7 @@ namespace PELTEVAN.Tests
 		[Fact]
 		public void Ingresar_ListaLasSolicitudesDeLaPersona()
 		{
+			Servidor.Reiniciar();
 			using (var telefono = new Telefono(primeraVez: true))
 			{
 				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);

@@ -1,4 +1,7 @@
 using System.Net;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json.Linq;
 using System.Net.Sockets;
 using Microsoft.AspNetCore.Builder;
 
@@ -15,24 +18,46 @@ namespace PELTEVAN.Tests
 		public const string CORREO = "ana.rojas@correo.example";
 		public const string CLAVE = "Clave2026";
 
+		/// <summary>Started once, before the app first reads PELTEVAN_SERVER.</summary>
+		static Servidor()
+		{
+			var escucha = new TcpListener(IPAddress.Loopback, 0);
+			escucha.Start();
+			url = "http://127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port;
+			escucha.Stop();
+			System.Environment.SetEnvironmentVariable("PELTEVAN_SERVER", url);
+			Iniciar();
+		}
+
 		public static void Iniciar()
 		{
-			if (url == null)
-			{
-				var escucha = new TcpListener(IPAddress.Loopback, 0);
-				escucha.Start();
-				url = "http://127.0.0.1:" + ((IPEndPoint)escucha.LocalEndpoint).Port;
-				escucha.Stop();
-				System.Environment.SetEnvironmentVariable("PELTEVAN_SERVER", url);
-			}
+			if (servidor != null)
+				return;
 			servidor = ServidorPeltevan.Crear(new[] { "--urls", url });
 			servidor.StartAsync().GetAwaiter().GetResult();
 		}
 
+		/// <summary>The requests of a person that the server holds, of one kind.</summary>
+		public static JArray Solicitudes(int perId, string tipo)
+		{
+			var respuesta = new HttpClient().PostAsync(url + "/PeltevanServices/api/solicitud/solicitudes2", new StringContent("{\"PER_ID\":" + perId + "}", Encoding.UTF8, "application/json")).Result;
+			return (JArray)JObject.Parse(respuesta.Content.ReadAsStringAsync().Result)[tipo];
+		}
+
+		/// <summary>Back to the seed alone.</summary>
+		public static void Reiniciar()
+		{
+			Detener();
+			Iniciar();
+		}
+
 		public static void Detener()
 		{
+			if (servidor == null)
+				return;
 			servidor.StopAsync().GetAwaiter().GetResult();
 			servidor.DisposeAsync().AsTask().GetAwaiter().GetResult();
+			servidor = null;
 		}
 	}
 }

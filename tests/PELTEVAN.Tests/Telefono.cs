@@ -28,7 +28,7 @@ namespace PELTEVAN.Tests
 			string home = Path.Combine(Path.GetTempPath(), "peltevan-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("HOME", home);
-			Servidor.Iniciar();
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Servidor).TypeHandle);
 		}
 
 		/// <param name="primeraVez">The local data of earlier tests is removed first, as on a new install.</param>
@@ -58,6 +58,12 @@ namespace PELTEVAN.Tests
 		{
 			foreach (var dialogo in Forms.Dialogs.Reverse())
 				Forms.Answer(dialogo.Buttons.Last());
+			// The person leaves with the back key, so no page stays pushed.
+			while (Application.Current.MainPage.Navigation.NavigationStack.Count > 1)
+			{
+				Esperar(() => Pagina.Title != "Procesando", "el fin de Procesando");
+				Instrumentation.SendKeyBackPressed(actividad);
+			}
 			Instrumentation.CallActivityOnPause(actividad);
 			Instrumentation.CallActivityOnStop(actividad);
 		}

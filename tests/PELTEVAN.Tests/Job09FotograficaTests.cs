@@ -1,0 +1,64 @@
+using System.IO;
+using System.Linq;
+using Android.App;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace PELTEVAN.Tests
+{
+	public class Job09FotograficaTests
+	{
+		[Fact]
+		public void ObraFotografica_DesdeElMenuHastaRadicada()
+		{
+			string imagen = Path.Combine(Path.GetTempPath(), "atardecer.jpg");
+			File.WriteAllBytes(imagen, new byte[3000]);
+			string tipoPedido = null;
+			Activity.FileChooser = tipo => { tipoPedido = tipo; return imagen; };
+			using (var telefono = new Telefono(primeraVez: true))
+			{
+				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
+				telefono.EsperarPagina("Solicitudes");
+				telefono.AbrirMenu();
+				Telefono.Responder("Registrar obra fotográfica");
+				telefono.EsperarPagina("Términos y condiciones");
+				telefono.Buscar<Label>(l => l.Text.StartsWith("Términos del registro de obra fotográfica."));
+				telefono.Tocar("Aceptar");
+				telefono.EsperarPagina("Registro Fotográfico");
+				telefono.Escribir("* Título de la obra", "Niebla en el páramo");
+				telefono.Elegir("* Estado", "Inédita");
+				var descripcion = telefono.Buscar<Editor>(e => true);
+				Telefono.EnPrincipal(() => descripcion.Text = "Paisaje de montaña");
+				telefono.Tocar("Adjuntar");
+				Assert.Equal("Archivo cargado exitosamente", Telefono.EsperarDialogo("Información").Message);
+				Telefono.Responder("OK");
+				Assert.Equal("image/*", tipoPedido);
+
+				telefono.Tocar("Finalizar");
+				telefono.Buscar<Button>(b => b.Text == "Enviar");
+				var resumen = Telefono.Vistas(telefono.Pagina).OfType<WebView>().Single();
+				string html = ((HtmlWebViewSource)resumen.Source).Html;
+				Assert.Contains("NIEBLA EN EL P", html);
+				Assert.Contains("ROJAS", html);
+				Assert.Contains("atardecer.jpg", html);
+				telefono.Tocar("Enviar");
+				string mensaje = Telefono.EsperarDialogo("Información").Message;
+				Assert.StartsWith("La solicitud se ha enviado con éxito.\nNo. radicado:", mensaje);
+				string radicado = mensaje.Split(':').Last();
+				Telefono.Responder("OK");
+
+				telefono.EsperarPagina("Solicitudes");
+				var primera = Job04IngresoTests.Lista(telefono).First();
+				Assert.Equal(radicado, primera.numeroRadicado);
+				Assert.Equal("En trámite", primera.TextoEstado);
+
+				var enServidor = Servidor.Solicitudes(1001, "artisticas").Single(s => (string)s["numeroRadicado"] == radicado);
+				Assert.Equal("NIEBLA EN EL PÁRAMO", (string)enServidor["titulo"]);
+				Assert.Equal("Inédita", (string)enServidor["estadoPub"]["ELE_NOM"]);
+				Assert.Equal(3000, (long)enServidor["archivo"]["tamanio"]);
+				Assert.Equal(0, (int)enServidor["estado"]);
+			}
+		}
+	}
+}
