@@ -86,15 +86,15 @@ namespace PELTEVAN
             // whether a download link exists.
             if (solicitud.estado == 2)
             {
-                // Returned requests without a document cannot download, so the reason must be
-                // fetched by the user; with documents, the message points to the office instead.
+                // Returned requests without a document cannot download, so the message points to
+                // the office; with documents, the user downloads one to learn the reason.
                 if (solicitud.devoluciones == null || solicitud.devoluciones.Count == 0)
                 {
                     botonEnviar.IsVisible = false;
-                    mensaje += "descargue el documento para saber la razón.";
+                    mensaje += "por favor acerquese a la PELTEVAN.";
                 } else
                 {
-                    mensaje += "por favor acerquese a la PELTEVAN.";
+                    mensaje += "descargue el documento para saber la razón.";
                 }
             }
             else if (solicitud.estado == 1)
