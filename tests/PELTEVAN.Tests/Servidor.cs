@@ -44,6 +44,14 @@ namespace PELTEVAN.Tests
 			return (JArray)JObject.Parse(respuesta.Content.ReadAsStringAsync().Result)[tipo];
 		}
 
+		/// <summary>Files a photographic work of the seeded person, as another device would.</summary>
+		public static string Radicar(string titulo)
+		{
+			string solicitud = "{\"titulo\":\"" + titulo + "\",\"estado\":-1,\"estadoPub\":{\"ELE_NOM\":\"Publicada\"},\"autor\":{\"PER_ID\":1001}}";
+			var respuesta = new HttpClient().PostAsync(url + "/PeltevanServices/api/solicitud/obraArtistica", new StringContent(solicitud, Encoding.UTF8, "application/json")).Result;
+			return (string)JObject.Parse(respuesta.Content.ReadAsStringAsync().Result)["numeroRadicado"];
+		}
+
 		/// <summary>Back to the seed alone.</summary>
 		public static void Reiniciar()
 		{
