@@ -116,7 +116,6 @@ namespace Android.Content
 		public string Type { get; private set; }
 		public Android.Net.Uri Data { get; set; }
 		public Intent Target { get; private set; }
-		public string Title { get; private set; }
 
 		public Intent SetType(string type)
 		{
@@ -132,7 +131,7 @@ namespace Android.Content
 
 		public static Intent CreateChooser(Intent target, string title)
 		{
-			return new Intent { Action = ActionChooser, Target = target, Title = title };
+			return new Intent { Action = ActionChooser, Target = target };
 		}
 	}
 

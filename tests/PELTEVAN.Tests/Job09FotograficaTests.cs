@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Android.App;
 using Newtonsoft.Json.Linq;
@@ -12,20 +11,12 @@ namespace PELTEVAN.Tests
 		[Fact]
 		public void ObraFotografica_DesdeElMenuHastaRadicada()
 		{
-			string imagen = Path.Combine(Path.GetTempPath(), "atardecer.jpg");
-			File.WriteAllBytes(imagen, new byte[3000]);
+			string imagen = Telefono.Archivo("atardecer.jpg", 3000);
 			string tipoPedido = null;
 			Activity.FileChooser = tipo => { tipoPedido = tipo; return imagen; };
 			using (var telefono = new Telefono(primeraVez: true))
 			{
-				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
-				telefono.EsperarPagina("Solicitudes");
-				telefono.AbrirMenu();
-				Telefono.Responder("Registrar obra fotográfica");
-				telefono.EsperarPagina("Términos y condiciones");
-				telefono.Buscar<Label>(l => l.Text.StartsWith("Términos del registro de obra fotográfica."));
-				telefono.Tocar("Aceptar");
-				telefono.EsperarPagina("Registro Fotográfico");
+				telefono.AbrirFormulario("Registrar obra fotográfica", "Términos del registro de obra fotográfica.", "Registro Fotográfico");
 				telefono.Escribir("* Título de la obra", "Niebla en el páramo");
 				telefono.Elegir("* Estado", "Inédita");
 				var descripcion = telefono.Buscar<Editor>(e => true);

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Android.App;
 using Xamarin.Forms;
@@ -8,24 +7,6 @@ namespace PELTEVAN.Tests
 {
 	public class Job09Job10ReglasTests
 	{
-		static string Archivo(string nombre, long tamanio)
-		{
-			string ruta = Path.Combine(Path.GetTempPath(), nombre);
-			using (var archivo = File.Create(ruta))
-				archivo.SetLength(tamanio);
-			return ruta;
-		}
-
-		static void AbrirFormulario(Telefono telefono, string opcion, string titulo)
-		{
-			telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
-			telefono.EsperarPagina("Solicitudes");
-			telefono.AbrirMenu();
-			Telefono.Responder(opcion);
-			telefono.Tocar("Aceptar");
-			telefono.EsperarPagina(titulo);
-		}
-
 		static void Adjuntar(Telefono telefono, string archivo, string mensaje)
 		{
 			Activity.FileChooser = tipo => archivo;
@@ -39,13 +20,13 @@ namespace PELTEVAN.Tests
 		{
 			using (var telefono = new Telefono(primeraVez: true))
 			{
-				AbrirFormulario(telefono, App.LBL_BTN_OBRA_ARTIST, "Registro Fotográfico");
-				Adjuntar(telefono, Archivo("foto.jpg", 2048), "Archivo cargado exitosamente");
+				telefono.AbrirFormulario(App.LBL_BTN_OBRA_ARTIST, "Términos del registro de obra fotográfica.", "Registro Fotográfico");
+				Adjuntar(telefono, Telefono.Archivo("foto.jpg", 2048), "Archivo cargado exitosamente");
 				var formulario = (SolRegistro)telefono.Pagina;
 				Assert.Equal("foto.jpg", formulario.solicitud.archivo.nombre);
 				Assert.Equal(2048, formulario.solicitud.archivo.datos.Length);
 
-				Activity.FileChooser = tipo => Archivo("grande.jpg", App.maxFileSize + 1);
+				Activity.FileChooser = tipo => Telefono.Archivo("grande.jpg", App.maxFileSize + 1);
 				telefono.Tocar("Adjuntar");
 				Telefono.EsperarDialogo("Solo puede adjuntar un archivo, desea reemplazarlo?");
 				Telefono.Responder("Sí");
@@ -63,7 +44,7 @@ namespace PELTEVAN.Tests
 		{
 			using (var telefono = new Telefono(primeraVez: true))
 			{
-				AbrirFormulario(telefono, App.LBL_BTN_OBRA_ARTIST, "Registro Fotográfico");
+				telefono.AbrirFormulario(App.LBL_BTN_OBRA_ARTIST, "Términos del registro de obra fotográfica.", "Registro Fotográfico");
 				telefono.Tocar("Finalizar");
 				Telefono.EsperarDialogo("Debe adjuntar por lo menos un archivo");
 				Assert.Equal("Por favor revise los campos", Forms.Dialogs.Last().Message);
@@ -88,7 +69,7 @@ namespace PELTEVAN.Tests
 				telefono.Elegir("* Género", "Animación");
 				var sinopsis = Telefono.Vistas(telefono.Pagina).OfType<Editor>().Single();
 				Telefono.EnPrincipal(() => sinopsis.Text = "Dibujos");
-				Adjuntar(telefono, Archivo("corto.mp4", 100), "Archivo cargado exitosamente");
+				Adjuntar(telefono, Telefono.Archivo("corto.mp4", 100), "Archivo cargado exitosamente");
 				telefono.Tocar("Finalizar");
 				Telefono.EsperarDialogo("La duración de la obra no puede ser 0");
 				Assert.Equal("Por favor revise los campos", Forms.Dialogs.Last().Message);
@@ -112,7 +93,7 @@ namespace PELTEVAN.Tests
 		{
 			using (var telefono = new Telefono(primeraVez: true))
 			{
-				AbrirFormulario(telefono, App.LBL_BTN_OBRA_AUDIO, "Registro Audiovisual");
+				telefono.AbrirFormulario(App.LBL_BTN_OBRA_AUDIO, "Términos del registro de obra audiovisual.", "Registro Audiovisual");
 				var nombre = Telefono.Vistas(telefono.Pagina).OfType<Entry>().Single(e => e.Placeholder == "* Nombres guionista");
 				var guionista = Telefono.Vistas(telefono.Pagina).OfType<Switch>().First();
 				Assert.False(((View)nombre.Parent.Parent).IsVisible);

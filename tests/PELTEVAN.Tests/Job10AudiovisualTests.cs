@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Android.App;
 using Xamarin.Forms;
@@ -11,20 +10,12 @@ namespace PELTEVAN.Tests
 		[Fact]
 		public void ObraAudiovisual_DesdeElMenuHastaRadicada()
 		{
-			string video = Path.Combine(Path.GetTempPath(), "rio.mp4");
-			File.WriteAllBytes(video, new byte[5000]);
+			string video = Telefono.Archivo("rio.mp4", 5000);
 			string tipoPedido = null;
 			Activity.FileChooser = tipo => { tipoPedido = tipo; return video; };
 			using (var telefono = new Telefono(primeraVez: true))
 			{
-				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
-				telefono.EsperarPagina("Solicitudes");
-				telefono.AbrirMenu();
-				Telefono.Responder("Registrar obra audiovisual");
-				telefono.EsperarPagina("Términos y condiciones");
-				telefono.Buscar<Label>(l => l.Text.StartsWith("Términos del registro de obra audiovisual."));
-				telefono.Tocar("Aceptar");
-				telefono.EsperarPagina("Registro Audiovisual");
+				telefono.AbrirFormulario("Registrar obra audiovisual", "Términos del registro de obra audiovisual.", "Registro Audiovisual");
 				telefono.Escribir("* Título de la obra", "La montaña");
 				telefono.Elegir("* Género", "Ficción");
 				var duracion = Telefono.Vistas(telefono.Pagina).OfType<Stepper>().ToList();

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Android.App;
 using Android.Content;
@@ -13,8 +12,7 @@ namespace PELTEVAN.Tests
 		[Fact]
 		public void Borrador_SeGuardaAlPausarYSeReabreConElArchivoElegido()
 		{
-			string imagen = Path.Combine(Path.GetTempPath(), "borrador.jpg");
-			File.WriteAllBytes(imagen, new byte[1500]);
+			string imagen = Telefono.Archivo("borrador.jpg", 1500);
 			using (var telefono = new Telefono(primeraVez: true))
 			{
 				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);

@@ -147,6 +147,28 @@ namespace PELTEVAN.Tests
 			Tocar("Ingresar");
 		}
 
+		/// <summary>Signs in and opens a request form from the menu, through its terms.</summary>
+		public void AbrirFormulario(string opcion, string terminos, string titulo)
+		{
+			IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
+			EsperarPagina("Solicitudes");
+			AbrirMenu();
+			Responder(opcion);
+			EsperarPagina("Términos y condiciones");
+			Buscar<Label>(l => l.Text.StartsWith(terminos));
+			Tocar("Aceptar");
+			EsperarPagina(titulo);
+		}
+
+		/// <summary>A local file of that size, for the file chooser.</summary>
+		public static string Archivo(string nombre, long tamanio)
+		{
+			string ruta = Path.Combine(Path.GetTempPath(), nombre);
+			using (var archivo = File.Create(ruta))
+				archivo.SetLength(tamanio);
+			return ruta;
+		}
+
 		public void Tocar(string boton)
 		{
 			var encontrado = Buscar<Button>(b => b.Text == boton && b.IsEnabled);
