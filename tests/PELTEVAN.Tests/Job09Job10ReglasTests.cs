@@ -89,6 +89,23 @@ namespace PELTEVAN.Tests
 		}
 
 		[Fact]
+		public void Enviar_ElRechazoDelServidorMuestraSuMensaje()
+		{
+			using (var telefono = new Telefono(primeraVez: true))
+			{
+				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
+				telefono.EsperarPagina("Solicitudes");
+				var desconocido = new DocRegArtistico { titulo = "Ajena", estadoPub = new ELEMENTO { ELE_NOM = "Publicada" }, autor = new Persona { PER_ID = 9 } };
+				Telefono.EnPrincipal(() => InicioPage.GetPage().Navigation.PushAsync(new DetalleSolicitudPage(desconocido)));
+				telefono.Tocar("Enviar");
+				Assert.Equal("El autor de la solicitud no está registrado.", Telefono.EsperarDialogo("Información").Message);
+				Telefono.Responder("OK");
+				Assert.Equal(-1, desconocido.estado);
+				Assert.Same(desconocido, ((DetalleSolicitudPage)telefono.Pagina).solicitud);
+			}
+		}
+
+		[Fact]
 		public void Guionista_ElSwitchMuestraYEscondeSusCampos()
 		{
 			using (var telefono = new Telefono(primeraVez: true))
