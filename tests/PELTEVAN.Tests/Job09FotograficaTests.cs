@@ -33,13 +33,7 @@ namespace PELTEVAN.Tests
 				Assert.Contains("NIEBLA EN EL P", html);
 				Assert.Contains("ROJAS", html);
 				Assert.Contains("atardecer.jpg", html);
-				telefono.Tocar("Enviar");
-				string mensaje = Telefono.EsperarDialogo("Información").Message;
-				Assert.StartsWith("La solicitud se ha enviado con éxito.\nNo. radicado:", mensaje);
-				string radicado = mensaje.Split(':').Last();
-				Telefono.Responder("OK");
-
-				telefono.EsperarPagina("Solicitudes");
+				string radicado = telefono.EnviarSolicitud();
 				var primera = Job04IngresoTests.Lista(telefono).First();
 				Assert.Equal(radicado, primera.numeroRadicado);
 				Assert.Equal("En trámite", primera.TextoEstado);

@@ -49,13 +49,7 @@ namespace PELTEVAN.Tests
 				Assert.Equal("video/*", tipoPedido);
 
 				telefono.Tocar("Finalizar");
-				telefono.Tocar("Enviar");
-				string mensaje = Telefono.EsperarDialogo("Información").Message;
-				Assert.StartsWith("La solicitud se ha enviado con éxito.\nNo. radicado:", mensaje);
-				string radicado = mensaje.Split(':').Last();
-				Telefono.Responder("OK");
-
-				telefono.EsperarPagina("Solicitudes");
+				string radicado = telefono.EnviarSolicitud();
 				Assert.Equal(radicado, Job04IngresoTests.Lista(telefono).First().numeroRadicado);
 				var enServidor = Servidor.Solicitudes(1001, "audiovisuales").Single(s => (string)s["numeroRadicado"] == radicado);
 				Assert.Equal("LA MONTAÑA", (string)enServidor["titulo"]);

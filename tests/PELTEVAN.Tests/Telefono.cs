@@ -160,6 +160,17 @@ namespace PELTEVAN.Tests
 			EsperarPagina(titulo);
 		}
 
+		/// <summary>Sends the request shown in its summary and gives the filing number announced.</summary>
+		public string EnviarSolicitud()
+		{
+			Tocar("Enviar");
+			string mensaje = EsperarDialogo("Información").Message;
+			Assert.StartsWith("La solicitud se ha enviado con éxito.\nNo. radicado:", mensaje);
+			Responder("OK");
+			EsperarPagina("Solicitudes");
+			return mensaje.Split(':').Last();
+		}
+
 		/// <summary>A local file of that size, for the file chooser.</summary>
 		public static string Archivo(string nombre, long tamanio)
 		{
