@@ -259,16 +259,22 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			if (ShownPage == page)
 				return;
-			if (ShownPage != null)
-			{
-				ShownPage.PropertyChanged -= PrintTitle;
-				ShownPage.SendDisappearing();
-			}
+			Hide();
 			ShownPage = page;
 			page.IsPlatformEnabled = true;
 			page.PropertyChanged += PrintTitle;
 			page.SendAppearing();
 			Console.WriteLine("[page] " + page.Title);
+		}
+
+		// The page on the screen leaves it.
+		void Hide()
+		{
+			if (ShownPage == null)
+				return;
+			ShownPage.PropertyChanged -= PrintTitle;
+			ShownPage.SendDisappearing();
+			ShownPage = null;
 		}
 
 		void PrintTitle(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -300,12 +306,7 @@ namespace Xamarin.Forms.Platform.Android
 
 		protected internal override void OnStop()
 		{
-			if (ShownPage != null)
-			{
-				ShownPage.PropertyChanged -= PrintTitle;
-				ShownPage.SendDisappearing();
-				ShownPage = null;
-			}
+			Hide();
 			application.MainPage.SendDisappearing();
 			base.OnStop();
 		}
