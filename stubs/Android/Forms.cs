@@ -5,9 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
@@ -233,12 +235,16 @@ namespace Xamarin.Forms.Platform.Android
 {
 	/// <summary>
 	/// Shows the application's MainPage as Android's renderer does: page appearing and
-	/// disappearing, the app's lifecycle and the back key.
+	/// disappearing, HTML web views loading, the app's lifecycle and the back key.
 	/// </summary>
 	public class FormsApplicationActivity : global::Android.App.Activity
 	{
+		// Android's WebView renderer loads HTML with this base URL when the source gives none.
+		const string AssetBaseUrl = "file:///android_asset/";
+
 		Application application;
 		NavigationPage navigation;
+		readonly HashSet<WebView> loadedWebViews = new HashSet<WebView>();
 
 		/// <summary>The page on the screen.</summary>
 		public Page ShownPage { get; private set; }
@@ -265,6 +271,30 @@ namespace Xamarin.Forms.Platform.Android
 			page.PropertyChanged += PrintTitle;
 			page.SendAppearing();
 			Console.WriteLine("[page] " + page.Title);
+			LoadWebViews(page);
+		}
+
+		// Each web view on the page gets its renderer once, which loads its HTML as Android's
+		// WebView does: the page starts, then finishes, each on the main thread's next turn.
+		void LoadWebViews(Element element)
+		{
+			foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+				LoadWebViews(child);
+			var webView = element as WebView;
+			var source = webView?.Source as HtmlWebViewSource;
+			if (source == null || !loadedWebViews.Add(webView))
+				return;
+			string url = source.BaseUrl ?? AssetBaseUrl;
+			global::Android.App.Instrumentation.Post(() =>
+			{
+				var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url);
+				((IWebViewController)webView).SendNavigating(navigating);
+				if (navigating.Cancel)
+					return;
+				string text = WebUtility.HtmlDecode(Regex.Replace(source.Html ?? "", "<[^>]*>", " "));
+				Console.WriteLine("[web] " + Regex.Replace(text, @"\s+", " ").Trim());
+				((IWebViewController)webView).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Success));
+			});
 		}
 
 		// The page on the screen leaves it.

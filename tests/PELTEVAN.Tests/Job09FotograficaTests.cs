@@ -28,7 +28,7 @@ namespace PELTEVAN.Tests
 
 				telefono.Tocar("Finalizar");
 				telefono.Buscar<Button>(b => b.Text == "Enviar");
-				var resumen = Telefono.Vistas(telefono.Pagina).OfType<WebView>().Single();
+				var resumen = telefono.Buscar<WebView>(w => true);
 				string html = ((HtmlWebViewSource)resumen.Source).Html;
 				Assert.Contains("NIEBLA EN EL P", html);
 				Assert.Contains("ROJAS", html);

@@ -25,6 +25,7 @@ namespace PELTEVAN.Tests
 				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
 				telefono.EsperarPagina("Solicitudes");
 				Abrir(telefono, "2025-000101");
+				Assert.Contains("2025-000101", ((HtmlWebViewSource)telefono.Buscar<WebView>(w => true).Source).Html);
 				telefono.Buscar<Label>(l => l.Text.StartsWith("Esta solicitud ha sido registrada"));
 				telefono.Tocar("Descargar");
 				Assert.EndsWith("certificado-2025-000101.pdf", Forms.OpenedUris.Last().AbsolutePath);
