@@ -12,7 +12,7 @@ namespace PELTEVAN
     {
         public static string IP_SERVER_SOLIC = Environment.GetEnvironmentVariable("PELTEVAN_SERVER") ?? "http://www.copyright-office.example";
 
-        public static string IP_SERVER_LOGIN = Environment.GetEnvironmentVariable("PELTEVAN_SERVER") ?? "http://www.copyright-office.example";
+        public static string IP_SERVER_LOGIN = Environment.GetEnvironmentVariable("PELTEVAN_SERVER") ?? "https://www.copyright-office.example";
 
         public static string URL_SERVER = IP_SERVER_SOLIC+"/PeltevanServices/";
 
@@ -69,8 +69,9 @@ namespace PELTEVAN
             try
             {
                 HttpClient httpClient = getHttpClient();
-                string query = HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/validar-usuario-contrasenia/email-address/" + System.Net.WebUtility.UrlEncode(usuario) + "/password/" + System.Net.WebUtility.UrlEncode(clave);
-                HttpResponseMessage response = await httpClient.GetAsync(query);
+                string query = HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/validar-usuario-contrasenia";
+                string datos = "emailAddress=" + System.Net.WebUtility.UrlEncode(usuario) + "&password=" + System.Net.WebUtility.UrlEncode(clave);
+                HttpResponseMessage response = await httpClient.PostAsync(query, new StringContent(datos, Encoding.UTF8, "application/x-www-form-urlencoded"));
                 if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -78,7 +79,7 @@ namespace PELTEVAN
                     if (persona.fechaNacimiento.HasValue)
                     {
                         long milliseconds = Convert.ToInt64(persona.fechaNacimiento.Value);
-                        var date = new DateTime(milliseconds);
+                        var date = DocumentoFormato.epoch.AddMilliseconds(milliseconds);
                         persona.fechNacimiento = date;
                     }
                 }
@@ -97,7 +98,7 @@ namespace PELTEVAN
             RespuestaRegUsuario result;
             try
             {
-                var service = new StringBuilder(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/agregar-persona?");
+                var service = new StringBuilder();
                 if (persona.numeroDocumento != null)
                     service.Append("numeroDocumento=" + System.Net.WebUtility.UrlEncode(persona.numeroDocumento));
                 else
@@ -217,8 +218,8 @@ namespace PELTEVAN
                 service.Append("&birthdayMonth=" + birthdate.Month);
                 service.Append("&birthdayYear=" + birthdate.Year);
 
-                HttpClient httpClient = getHttpClientWithBaseUrl(service.ToString());
-                HttpResponseMessage response = await httpClient.GetAsync(string.Empty);
+                HttpClient httpClient = getHttpClientWithBaseUrl(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/agregar-persona");
+                HttpResponseMessage response = await httpClient.PostAsync(string.Empty, new StringContent(service.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"));
                 if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();
@@ -239,7 +240,7 @@ namespace PELTEVAN
             RespuestaRegUsuario result;
             try
             {
-                var service = new StringBuilder(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/modificar-persona?");
+                var service = new StringBuilder();
 
                 service.Append("xPERID=" +persona.PER_ID);
 
@@ -363,8 +364,8 @@ namespace PELTEVAN
                 service.Append("&birthdayMonth=" + birthdate.Month);
                 service.Append("&birthdayYear=" + birthdate.Year);
 
-                HttpClient httpClient = getHttpClientWithBaseUrl(service.ToString());
-                HttpResponseMessage response = await httpClient.GetAsync(string.Empty);
+                HttpClient httpClient = getHttpClientWithBaseUrl(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/modificar-persona");
+                HttpResponseMessage response = await httpClient.PostAsync(string.Empty, new StringContent(service.ToString(), Encoding.UTF8, "application/x-www-form-urlencoded"));
                 if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var content = await response.Content.ReadAsStringAsync();

@@ -68,9 +68,10 @@ public static class ServidorPeltevan
 
 		const string registro = "/registration-hook/api/secure/jsonws/registro/";
 
-		app.MapGet(registro + "validar-usuario-contrasenia/email-address/{correo}/password/{clave}", (string correo, string clave) =>
+		app.MapPost(registro + "validar-usuario-contrasenia", async (HttpRequest request) =>
 		{
-			var persona = buscarPersona(p => mismoTexto(p["login"], correo) && (string)p["clave"] == clave);
+			var form = await request.ReadFormAsync();
+			var persona = buscarPersona(p => mismoTexto(p["login"], form["emailAddress"]) && (string)p["clave"] == form["password"]);
 			if (persona == null)
 				return Results.Content("null", "application/json");
 			var respuesta = persona.DeepClone().AsObject();
@@ -78,9 +79,9 @@ public static class ServidorPeltevan
 			return Results.Json(respuesta);
 		});
 
-		// The person's fields from the query of agregar-persona and modificar-persona; a password
+		// The person's fields from the form of agregar-persona and modificar-persona; a password
 		// left empty keeps the one held.
-		void llenarPersona(JsonObject persona, IQueryCollection q)
+		void llenarPersona(JsonObject persona, IFormCollection q)
 		{
 			persona["login"] = (string)q["emailAddress"];
 			persona["email1"] = (string)q["emailAddress"];
@@ -100,38 +101,40 @@ public static class ServidorPeltevan
 			persona["nivelEducativo"] = int.Parse(q["tipoNivelEducativo"]);
 			persona["recibirBoletin"] = q["recibirBoletin"] == "1";
 			persona["sector"] = int.Parse(q["tipoSector"]);
-			persona["fechaNacimiento"] = new DateTime(int.Parse(q["birthdayYear"]), int.Parse(q["birthdayMonth"]), int.Parse(q["birthdayDay"])).Ticks;
+			persona["fechaNacimiento"] = new DateTimeOffset(int.Parse(q["birthdayYear"]), int.Parse(q["birthdayMonth"]), int.Parse(q["birthdayDay"]), 0, 0, 0, TimeSpan.Zero).ToUnixTimeMilliseconds();
 			if (!string.IsNullOrEmpty(q["password"]))
 				persona["clave"] = (string)q["password"];
 		}
 
-		app.MapGet(registro + "agregar-persona", (HttpRequest request) =>
+		app.MapPost(registro + "agregar-persona", async (HttpRequest request) =>
 		{
-			string correo = request.Query["emailAddress"];
+			var form = await request.ReadFormAsync();
+			string correo = form["emailAddress"];
 			lock (cerrojo)
 			{
 				if (personas.Any(p => mismoTexto(p["login"], correo)))
 					return Results.Json(respuestaRegistro("CORREO_REGISTRADO", "El correo " + correo + " ya está registrado"));
 				int perId = personas.Max(p => (int)p["PER_ID"]) + 1;
 				var persona = new JsonObject { ["PER_ID"] = perId, ["userId"] = perId + 4000, ["tipoPersona"] = "Natural" };
-				llenarPersona(persona, request.Query);
+				llenarPersona(persona, form);
 				personas.Add(persona);
 				Console.WriteLine("[servidor] persona " + perId + ": " + correo);
 			}
 			return Results.Json(respuestaRegistro("OK", "Persona registrada"));
 		});
 
-		app.MapGet(registro + "modificar-persona", (HttpRequest request) =>
+		app.MapPost(registro + "modificar-persona", async (HttpRequest request) =>
 		{
-			string correo = request.Query["emailAddress"];
+			var form = await request.ReadFormAsync();
+			string correo = form["emailAddress"];
 			lock (cerrojo)
 			{
-				var persona = personas.FirstOrDefault(p => p["PER_ID"].ToString() == (string)request.Query["xPERID"]);
+				var persona = personas.FirstOrDefault(p => p["PER_ID"].ToString() == (string)form["xPERID"]);
 				if (persona == null)
 					return Results.Json(respuestaRegistro("PERSONA_NO_EXISTE", "La persona no está registrada"));
 				if (personas.Any(p => p != persona && mismoTexto(p["login"], correo)))
 					return Results.Json(respuestaRegistro("CORREO_REGISTRADO", "El correo " + correo + " ya está registrado"));
-				llenarPersona(persona, request.Query);
+				llenarPersona(persona, form);
 			}
 			return Results.Json(respuestaRegistro("OK", "Persona modificada"));
 		});
