@@ -83,7 +83,7 @@ namespace PELTEVAN
                                  HorizontalOptions=LayoutOptions.FillAndExpand,
                                  FontSize=App.SIZE_TXT_MEDIANO
                              },
-                             pickerTipoDoc,
+                             new EntryHelp(this, pickerTipoDoc, true),
                              numDoc,
                              botonBuscar,
                              botonRecuperar1,botonRecuperar2
@@ -153,8 +153,8 @@ namespace PELTEVAN
         }
 
         /// <summary>
-        /// Disables itself and only HabilitarBotones turns it on again: after a failed validation
-        /// or an empty result the Buscar button stays off until OnAppearing.
+        /// Disables itself while it runs and is turned on again when it ends, so a search can be
+        /// corrected and made again.
         /// </summary>
         private async void ManejoEventoBuscar(object sender, EventArgs args)
         {
@@ -178,13 +178,12 @@ namespace PELTEVAN
                     && correos.Count>0)
                 {
                     correo1 = correos[0];
-                    // Index 1 is read whenever the list holds at least one entry, so this path
-                    // expects the lookup to return two addresses.
-                    correo2 = correos[1];
+                    // A person may have a single address; the second button then stays hidden.
+                    correo2 = correos.Count > 1 ? correos[1] : null;
                     botonRecuperar1.Text = "Enviar a " + correos[0];
-                    botonRecuperar2.Text = "Enviar a " + correos[1];
+                    botonRecuperar2.Text = "Enviar a " + correo2;
                     botonRecuperar1.IsVisible = true;
-                    botonRecuperar2.IsVisible = true;
+                    botonRecuperar2.IsVisible = correo2 != null;
                     HabilitarBotones();
 
                 }
@@ -205,6 +204,7 @@ namespace PELTEVAN
                 botonRecuperar2.IsVisible = false;
 
             }
+            ((Button)sender).IsEnabled = true;
         }
 
         /// <summary>

@@ -151,7 +151,8 @@ public static class ServidorPeltevan
 		app.MapGet(registro + "dar-correos-por-documento", (string numeroDocumento, string tipoDocumento) =>
 		{
 			var persona = buscarPersona(p => (string)p["tipoDocumento"] == tipoDocumento && (string)p["numeroDocumento"] == numeroDocumento);
-			return Results.Json(persona == null ? new JsonArray() : new JsonArray((string)persona["email1"], (string)persona["email2"]));
+			var correos = persona == null ? new string[0] : new[] { (string)persona["email1"], (string)persona["email2"] };
+			return Results.Json(correos.Where(correo => !string.IsNullOrEmpty(correo)));
 		});
 
 		return app;

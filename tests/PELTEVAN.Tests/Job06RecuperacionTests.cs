@@ -1,3 +1,4 @@
+using System.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -14,8 +15,11 @@ namespace PELTEVAN.Tests
 				telefono.Tocar("Olvidé mi clave");
 				var pestanias = (TabbedPage)telefono.EsperarPagina("Recuperar clave");
 
-				telefono.Elegir("* Tipo de documento", "Cédula de ciudadanía");
+				// Without a document type the search is refused, and can be made again once it is chosen.
 				telefono.Escribir("* Número de documento", "99999999");
+				telefono.Tocar("Buscar");
+				telefono.Buscar<Label>(l => l.Text == "Este campo es requerido");
+				telefono.Elegir("* Tipo de documento", "Cédula de ciudadanía");
 				telefono.Tocar("Buscar");
 				Telefono.EsperarDialogo("No se encontró el documento");
 				Telefono.Responder("OK");
@@ -28,6 +32,14 @@ namespace PELTEVAN.Tests
 				telefono.Tocar("Enviar a arojas@otro.example");
 				Assert.Equal("Se han enviado los datos al correo arojas@otro.example", Telefono.EsperarDialogo("Información").Message);
 				Telefono.Responder("OK");
+
+				// A person with a single address gets a single button.
+				telefono.EsperarPagina("Recuperar clave");
+				telefono.Elegir("* Tipo de documento", "Pasaporte");
+				telefono.Escribir("* Número de documento", "EC4471209");
+				telefono.Tocar("Buscar");
+				telefono.Buscar<Button>(b => b.Text == "Enviar a jorge.vera@correo.example");
+				Assert.Single(Telefono.Vistas(pestanias).OfType<Button>(), b => b.IsVisible && b.Text.StartsWith("Enviar a"));
 
 				telefono.EsperarPagina("Recuperar clave");
 				Telefono.EnPrincipal(() => pestanias.CurrentPage = pestanias.Children[1]);
