@@ -116,11 +116,12 @@ namespace PELTEVAN
 					LlenarCiudad (pickerCiudad, pais);
 					if (paisSelect.ToLower () == PAIS_COLOMBIA) {
 						// The city field is shown only for Colombia. For other countries it is
-						// hidden but still filled by LlenarCiudad.
+						// hidden but still filled by LlenarCiudad, and required only when shown.
 						this.pickerCiudad1.IsVisible = true;
 					} else {
 						this.pickerCiudad1.IsVisible = false;
 					}
+					this.pickerCiudad1.obligatorio = this.pickerCiudad1.IsVisible;
 				}
 			};
 
@@ -260,6 +261,8 @@ namespace PELTEVAN
 			this.telefonoAlt.SetText (personaActual.telefono2);
 			this.fechaNacimiento1.SetText (personaActual.fechNacimiento);
 			this.fax.SetText (personaActual.fax);
+			// A person with no stored choice keeps the switch's default, on.
+			this.enviarSpam.IsToggled = personaActual.recibirBoletin ?? true;
 
 			// The stored ids are strings and are converted to Int16 before the lookup. A text that
 			// is not a number throws here.
@@ -623,8 +626,9 @@ namespace PELTEVAN
 					pais = listPAISES.Find (EsPaisSeleccionado);
 					personaActual.pais = pais.PAI_ID.ToString ();
 
-					LUGAR ciudad = listLUGAR.Find (EsCiudadSeleccionada);
-					personaActual.lugar = ciudad.LUG_ID.ToString ();
+					// A home country without cities leaves no city.
+					LUGAR ciudad = pickerCiudad.SelectedIndex >= 0 ? listLUGAR.Find (EsCiudadSeleccionada) : null;
+					personaActual.lugar = ciudad?.LUG_ID.ToString ();
 
 					personaActual.direccion = (string)this.direccion.GetText ();
 					personaActual.telefono1 = (string)this.telefono.GetText ();
@@ -657,7 +661,7 @@ namespace PELTEVAN
 					}
 
 				} catch (Exception) {
-					// Do nothing
+					await DisplayAlert ("Información", "Se presentó un error, intente nuevamente", "OK");
 				}
 			} else {
 				await DisplayAlert ("Información", "Por favor revise los campos", "OK");

@@ -826,8 +826,9 @@ this.direccionDibujante, this.telefonoDibujante,
 
         /// <summary>
         /// Maps the displayed names back to catalog IDs by exact text match. If a nationality,
-        /// document type, country or city has no match, Find returns null and the following ID read
-        /// throws. This relies on the pickers holding values taken from the same static lists.
+        /// document type or country has no match, Find returns null and the following ID read
+        /// throws; a country without cities leaves no city. This relies on the pickers holding
+        /// values taken from the same static lists.
         /// </summary>
         private void asignarPersona(Persona guionista, EntryHelp nombre, EntryHelp ape1, EntryHelp ape2, EntryHelp nac, EntryHelp tipoDoc, EntryHelp numeDoc, EntryHelp paisEntr, EntryHelp lugarEntr, EntryHelp dirEntr, EntryHelp correoEntr, EntryHelp telefonoEntr)
         {
@@ -851,7 +852,7 @@ this.direccionDibujante, this.telefonoDibujante,
             // name, the first match in listLUGAR wins.
             LUGAR lugar1 = listLUGAR.Find(lugar => lugar.LUG_CIU == lugaNom);
             guionista.pais = ""+pais1.PAI_ID;
-            guionista.lugar = ""+lugar1.LUG_ID;
+            guionista.lugar = lugar1 == null ? null : ""+lugar1.LUG_ID;
 
             guionista.direccion = (string)dirEntr.GetText();
             guionista.email1 = (string)correoEntr.GetText();

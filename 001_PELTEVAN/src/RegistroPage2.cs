@@ -222,6 +222,8 @@ namespace PELTEVAN
                     {
                         this.pickerCiudad1.IsVisible = false;
                     }
+                    // The city is required only while its field is shown.
+                    this.pickerCiudad1.obligatorio = this.pickerCiudad1.IsVisible;
                 }
             };
 
@@ -618,9 +620,9 @@ namespace PELTEVAN
 
             //no se puede registrar una fecha de nacimiento del día de hoy para adelante
             DateTime fechaFormulario = this.fechaNacimiento.Date;
-            // DatePicker.Date carries midnight, and DateTime.Now includes the time of day. Today's
-            // date is therefore earlier than now and passes, while any later date fails.
-            DateTime fechaNow = DateTime.Now;
+            // DatePicker.Date carries midnight, so it is compared with today's midnight: today's
+            // date and any later date fail.
+            DateTime fechaNow = DateTime.Today;
             if (fechaFormulario >= fechaNow) {
                 this.fechaNacimiento1.MostrarError("La fecha debe ser menor a la actual");
                 contador++;
@@ -700,10 +702,11 @@ namespace PELTEVAN
                 LUGAR ciudadDomicilio = RegistroPage2.listLUGAR.Find(
                     delegate (LUGAR lugar) {
                         // The city is looked up by name across all countries, so two cities with
-                        // the same LUG_CIU resolve to the first one in listLUGAR.
-                        return (lugar.LUG_CIU == pickerCiudad.Items[pickerCiudad.SelectedIndex]);
+                        // the same LUG_CIU resolve to the first one in listLUGAR. A home country
+                        // without cities leaves no city.
+                        return (pickerCiudad.SelectedIndex >= 0 && lugar.LUG_CIU == pickerCiudad.Items[pickerCiudad.SelectedIndex]);
                     });
-                personaActual.lugar = ciudadDomicilio.LUG_ID.ToString();
+                personaActual.lugar = ciudadDomicilio?.LUG_ID.ToString();
                 
                 personaActual.direccion = (string)direccion.GetText();
                 personaActual.telefono1 = (string)telefono.GetText();

@@ -119,6 +119,18 @@ namespace PELTEVAN.Tests
 				telefono.Elegir("* País guionista", "Ecuador");
 				var ciudades = Telefono.Vistas(telefono.Pagina).OfType<Picker>().Single(p => p.Title == "* Ciudad guionista");
 				Assert.Equal(new[] { "Guayaquil", "Quito" }, ciudades.Items);
+
+				// A scriptwriter living in a country without cities has none, and the form goes on.
+				telefono.Escribir("* Nombres guionista", "Eva");
+				telefono.Escribir("* 1er apellido guionista", "Luna");
+				telefono.Elegir("* Nacionalidad guionista", "Venezolano");
+				telefono.Elegir("* Tipo documento guionista", "Pasaporte");
+				telefono.Escribir("* Número documento guionista", "V1234");
+				telefono.Elegir("* País guionista", "Venezuela");
+				Adjuntar(telefono, Telefono.Archivo("guion.mp4", 100), "Archivo cargado exitosamente");
+				var escritor = ((DocRegAudiovisual)((SolRegistro)telefono.Pagina).solicitud).guionista;
+				Assert.Equal("4", escritor.pais);
+				Assert.Null(escritor.lugar);
 				Telefono.EnPrincipal(() => guionista.IsToggled = true);
 				Assert.False(((View)nombre.Parent.Parent).IsVisible);
 			}

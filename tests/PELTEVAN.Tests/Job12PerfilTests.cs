@@ -42,6 +42,8 @@ namespace PELTEVAN.Tests
 					telefono.Buscar<Label>(l => l.Text == "Este campo es requerido");
 
 					telefono.Escribir("* Dirección", "Avenida 68 # 1-2");
+					var boletin = telefono.Buscar<Switch>(s => true);
+					Telefono.EnPrincipal(() => boletin.IsToggled = false);
 					telefono.Tocar("Actualizar");
 					Assert.Equal("Modificación realizada con éxito", Telefono.EsperarDialogo("Información").Message);
 					Telefono.Responder("OK");
@@ -56,6 +58,17 @@ namespace PELTEVAN.Tests
 					telefono.EsperarPagina("Solicitudes");
 					Assert.Equal("Avenida 68 # 1-2", Sesion.GetInstance().persona.direccion);
 					Assert.Equal("3", Sesion.GetInstance().persona.lugar);
+
+					// The stored choice of no newsletter shows; a home country without cities needs none.
+					telefono.AbrirMenu();
+					Telefono.Responder(App.LBL_BTN_ACTUALIZAR);
+					telefono.EsperarPagina("Actualizar datos");
+					Assert.False(telefono.Buscar<Switch>(s => true).IsToggled);
+					telefono.Elegir("* País de domicilio", "Venezuela");
+					telefono.Tocar("Actualizar");
+					Assert.Equal("Modificación realizada con éxito", Telefono.EsperarDialogo("Información").Message);
+					Telefono.Responder("OK");
+					telefono.EsperarPagina("Solicitudes");
 				}
 			}
 			finally
