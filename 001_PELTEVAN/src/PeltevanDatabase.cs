@@ -75,6 +75,7 @@ namespace PELTEVAN
 			}
 			catch(Exception exp){
 				var m= exp.Message;
+				throw;
 			}
 		}
 

@@ -85,6 +85,9 @@ namespace PELTEVAN
                                     case JTokenType.Integer:
                                         _sbv.Append(fieldValue + ", ");
                                         break;
+                                    case JTokenType.Null:
+                                        _sbv.Append("NULL, ");
+                                        break;
                                     default:
                                         _sbv.Append("'" + fieldValue.ToString().Replace("'", "''") + "', ");
                                         break;

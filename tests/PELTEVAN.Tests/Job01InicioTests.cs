@@ -43,6 +43,8 @@ namespace PELTEVAN.Tests
 				telefono.Tocar("Registrarse");
 				telefono.Buscar<Label>(l => l.Text == "Condiciones de uso del servicio.");
 				telefono.Buscar<Label>(l => l.Text.StartsWith("Los datos que registre"));
+				// A null field of the server's rows is stored as NULL.
+				Assert.Null(PeltevanDatabase.getInstance().GetTablaWhere<PROPIEDAD>("PROPIEDAD", "PRO_ID", 2).Single().PRO_DES);
 			}
 		}
 	}
