@@ -290,8 +290,9 @@ namespace PELTEVAN
             
             try
             {
-                // Requests are fetched only for a persona with an id. Any failure is swallowed,
-                // and the list keeps whatever was added before the error.
+                // Requests are fetched only for a persona with an id. A failure is told to the
+                // person once: it counts as the fetch that OnAppearing would make, and the menu
+                // fetches again. The list keeps whatever was added before the error.
                 if (Sesion.GetInstance().persona.PER_ID.HasValue)
                 {
                     int val =  Sesion.GetInstance().persona.PER_ID.Value;
@@ -327,6 +328,11 @@ namespace PELTEVAN
                             }
                         }
                     }
+                    else
+                    {
+                        actualizado = true;
+                        await DisplayAlert("Información", "Se presentó un error, intente nuevamente", "OK");
+                    }
 
 
                 }
@@ -335,7 +341,8 @@ namespace PELTEVAN
             }
             catch (Exception)
             {
-               
+                actualizado = true;
+                await DisplayAlert("Información", "Se presentó un error, intente nuevamente", "OK");
 
                 return string.Empty;
             }

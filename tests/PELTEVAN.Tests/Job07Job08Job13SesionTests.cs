@@ -38,6 +38,21 @@ namespace PELTEVAN.Tests
 				Assert.Equal(antes + 1, lista.Count);
 				Assert.Equal(radicado, lista[0].numeroRadicado);
 				Assert.Equal(lista.Count, lista.Select(s => s.numeroRadicado).Distinct().Count());
+
+				// A list the server could not give is not shown as complete.
+				Servidor.Detener();
+				try
+				{
+					telefono.AbrirMenu();
+					Telefono.Responder(App.LBL_BTN_SINCRONIZAR);
+					Assert.Equal("Se presentó un error, intente nuevamente", Telefono.EsperarDialogo("Información").Message);
+					Telefono.Responder("OK");
+					telefono.EsperarPagina("Solicitudes");
+				}
+				finally
+				{
+					Servidor.Iniciar();
+				}
 			}
 		}
 
