@@ -249,9 +249,8 @@ namespace PELTEVAN
                 else
                 {                    
                     App.getInstance().indicadorOff();
-                    // Also reached when respuesta is null, which throws here before the button is
-                    // re-enabled.
-                    await DisplayAlert("Información", respuesta.mensajeError, "OK");
+                    // Also reached when respuesta is null, an empty or null reply.
+                    await DisplayAlert("Información", respuesta != null ? respuesta.mensajeError : "Se presentó un error, por favor intente nuevamente", "OK");
                 }
             }
             else

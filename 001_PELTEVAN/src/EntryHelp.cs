@@ -166,6 +166,9 @@ namespace PELTEVAN
             if(dato.GetType() == typeof(Entry)) {
                 Entry entry = (Entry) this.dato;
                 entry.Text = (string) valor;
+            } else if(dato.GetType() == typeof(Editor)) {
+                Editor entry = (Editor) this.dato;
+                entry.Text = (string) valor;
             } else if(dato.GetType() == typeof(Picker)) {
                 if (valor != null && (string.Empty+valor).Length>0) {
                     Picker entry = (Picker)dato;
