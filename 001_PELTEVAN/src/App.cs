@@ -167,7 +167,7 @@ namespace PELTEVAN
 				// is not read there.
 				GENERAL general = new GENERAL {
 					key = "SYNC_DATE",
-					value = "" + new DateTime().Millisecond
+					value = "" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()
 				};
 				database.InsertOrReplace (general);
 			}

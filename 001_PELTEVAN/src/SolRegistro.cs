@@ -285,7 +285,7 @@ namespace PELTEVAN
             }
             catch (Exception)
             {
-               
+                await DisplayAlert("Error", "El archivo no se pudo cargar", "OK");
             }
             finally
             {

@@ -74,6 +74,8 @@ namespace PELTEVAN.Droid
 						} catch (Java.Lang.OutOfMemoryError e) {
 							archivo.error = 1000;
 						}catch(Exception){
+						} finally {
+							source.Close ();
 						}
 					}
 				}
