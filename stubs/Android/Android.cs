@@ -1,4 +1,4 @@
-// Stand-in for Android: the Android.* types that 002_PELTEVANDroid calls, doing their work in plain
+// Stand-in for Android: the Android.* types that PELTEVAN.Droid calls, doing their work in plain
 // .NET. One main thread runs the activity's lifecycle and the app's UI work, as Android's does.
 using System;
 using System.Collections.Concurrent;

@@ -1,4 +1,4 @@
-// Stand-in for the Java.* types that 002_PELTEVANDroid calls (Xamarin.Android's Java bindings).
+// Stand-in for the Java.* types that PELTEVAN.Droid calls (Xamarin.Android's Java bindings).
 using System;
 using System.IO;
 
