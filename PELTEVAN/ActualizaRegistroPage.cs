@@ -35,7 +35,7 @@ namespace PELTEVAN
 		private Picker pickerPais;
 		private Picker pickerCiudad;
 
-		private EntryHelp pickerTipoDoc1, numDoc, pickerNacionalidad1, fechaNacimiento1, pickerSexo1, pickerPais1, pickerCiudad1;
+		private EntryHelp entryTipoDoc, numDoc, entryNacionalidad, entryFechaNacimiento, entrySexo, entryPais, entryCiudad;
 
 		/// <summary>
 		/// These are compared against lowercased picker text, so they must stay lowercase.
@@ -117,23 +117,23 @@ namespace PELTEVAN
 					if (paisSelect.ToLower () == PAIS_COLOMBIA) {
 						// The city field is shown only for Colombia. For other countries it is
 						// hidden but still filled by LlenarCiudad, and required only when shown.
-						this.pickerCiudad1.IsVisible = true;
+						this.entryCiudad.IsVisible = true;
 					} else {
-						this.pickerCiudad1.IsVisible = false;
+						this.entryCiudad.IsVisible = false;
 					}
-					this.pickerCiudad1.obligatorio = this.pickerCiudad1.IsVisible;
+					this.entryCiudad.obligatorio = this.entryCiudad.IsVisible;
 				}
 			};
 
 			// The document type follows from the nationality and the stored data, so the user
 			// cannot change it here.
 			pickerTipoDoc.IsEnabled = false;
-			this.pickerTipoDoc1 = new EntryHelp (this, pickerTipoDoc, true);
-			this.pickerNacionalidad1 = new EntryHelp (this, pickerNacionalidad, true);
-			this.fechaNacimiento1 = new EntryHelp (this, fechaNacimiento, "Fecha de nacimiento", true);
-			this.pickerSexo1 = new EntryHelp (this, pickerSexo, true);
-			this.pickerPais1 = new EntryHelp (this, pickerPais, true);
-			this.pickerCiudad1 = new EntryHelp (this, pickerCiudad, true);
+			this.entryTipoDoc = new EntryHelp (this, pickerTipoDoc, true);
+			this.entryNacionalidad = new EntryHelp (this, pickerNacionalidad, true);
+			this.entryFechaNacimiento = new EntryHelp (this, fechaNacimiento, "Fecha de nacimiento", true);
+			this.entrySexo = new EntryHelp (this, pickerSexo, true);
+			this.entryPais = new EntryHelp (this, pickerPais, true);
+			this.entryCiudad = new EntryHelp (this, pickerCiudad, true);
 
 			botonEnviar = new Button {
 				Text = "Actualizar",
@@ -211,14 +211,14 @@ namespace PELTEVAN
 					nombres,
 					primerApellido,
 					segundoApellido,
-					pickerNacionalidad1,
-					pickerTipoDoc1,
+					entryNacionalidad,
+					entryTipoDoc,
 					numDoc,
-					fechaNacimiento1,
-					pickerSexo1,
+					entryFechaNacimiento,
+					entrySexo,
 					pickerEducacion,
-					pickerPais1,
-					pickerCiudad1,
+					entryPais,
+					entryCiudad,
 					direccion,
 					telefono,
 					telefonoAlt,
@@ -233,7 +233,7 @@ namespace PELTEVAN
 			};
 
 			// Runs last because it writes into every picker and wrapper built above. Setting the
-			// country also fires the pickerPais handler, which needs pickerCiudad1 to exist.
+			// country also fires the pickerPais handler, which needs entryCiudad to exist.
 			datosPersona ();
 		}
 
@@ -259,7 +259,7 @@ namespace PELTEVAN
 			this.direccion.SetText (personaActual.direccion);
 			this.telefono.SetText (personaActual.telefono1);
 			this.telefonoAlt.SetText (personaActual.telefono2);
-			this.fechaNacimiento1.SetText (personaActual.fechNacimiento);
+			this.entryFechaNacimiento.SetText (personaActual.fechNacimiento);
 			this.fax.SetText (personaActual.fax);
 			// A person with no stored choice keeps the switch's default, on.
 			this.enviarSpam.IsToggled = personaActual.recibirBoletin ?? true;
@@ -268,7 +268,7 @@ namespace PELTEVAN
 			// is not a number throws here.
 			PAISES pais = listPAISES.Find ((PAISES p2) => p2.PAI_ID == Convert.ToInt16(personaActual.nacionalidad));
 			if (pais != null) {
-				this.pickerNacionalidad1.SetText (pais.PAI_NAC);
+				this.entryNacionalidad.SetText (pais.PAI_NAC);
 				// Country id 1 counts as Colombian here. That decides whether the document-type
 				// list offers the "dula" types or the "pasap" types.
 				LlenarPickerTipoDoc (this.pickerTipoDoc, (pais.PAI_ID == 1) );
@@ -277,7 +277,7 @@ namespace PELTEVAN
 			TIPOSDOCUMENTO tipoDoc = listTIPOSDOCUMENTO.Find ((tDoc) => tDoc.TDO_ID == Convert.ToInt16(personaActual.tipoDocumento));
 
 			if (tipoDoc != null) {
-				this.pickerTipoDoc1.SetText (tipoDoc.TDO_NOM);
+				this.entryTipoDoc.SetText (tipoDoc.TDO_NOM);
 			}
 
 			TIPONIVELEDUCATIVO tipoNivForm = listTIPONIVELEDUCATIVO.Find ((tNiv) => tNiv.NEDU_ID == Convert.ToInt16(personaActual.nivelEducativo));
@@ -295,10 +295,10 @@ namespace PELTEVAN
 
 				// Setting the country fills the city list. The stored city name is then set on top
 				// of that.
-				this.pickerPais1.SetText (pais2.PAI_NOM);
+				this.entryPais.SetText (pais2.PAI_NOM);
 
 				LlenarCiudad (this.pickerCiudad, pais2);
-				this.pickerCiudad1.SetText (ciudad.LUG_CIU);
+				this.entryCiudad.SetText (ciudad.LUG_CIU);
 			}
 
 			// The stored gender value is used directly as the picker index, so 0 is MASCULINO and
@@ -609,7 +609,7 @@ namespace PELTEVAN
 					PAISES pais = listPAISES.Find (EsNacionalidadSeleccionada);
 					personaActual.nacionalidad = pais.PAI_ID.ToString ();
 
-					personaActual.fechNacimiento = (DateTime)this.fechaNacimiento1.GetText ();
+					personaActual.fechNacimiento = (DateTime)this.entryFechaNacimiento.GetText ();
 
 					// This writes back the same index-to-gender mapping that datosPersona reads.
 					personaActual.genero = this.pickerSexo.SelectedIndex;

@@ -83,7 +83,7 @@ namespace PELTEVAN
 
                         new EntryHelp(this, pickerAnio, "Año de creación: la fecha en que el autor creó la obra", true),
                         new EntryHelp(this, pickerEstadoObra, "Debe seleccionar el estado de la publicación", true),
-                        editRegContrato2,
+                        entryRegContrato,
 
                         new Label {
                             Text = "Descripción:",

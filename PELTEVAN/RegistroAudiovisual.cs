@@ -276,7 +276,7 @@ namespace PELTEVAN
                         entryTitulo,
                         new EntryHelp(this, this.pickerAnio, "Año de creación", true),
                         new EntryHelp(this, this.pickerGenero, "En este campo debe indicar el género de la obra, es decir si se trata de una obra de acción, comedia, familiar, cultural, científico.", true),
-                        editRegContrato2,
+                        entryRegContrato,
                         new EntryHelp(this, this.pickerPaisOrigen, "En este campo debe indicar el país de origen",  true),
                         new EntryHelp(this, new Label { Text = "Duración:", VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions= LayoutOptions.Start, FontSize = App.lineHeight, TextColor = Color.White }, 
                             "En este campo debe relacionar el tiempo exacto de duración de la obra audiovisual ejemplo 36 minutos y 15 segundos.", false),
@@ -408,7 +408,7 @@ this.direccionDibujante, this.telefonoDibujante,
         /// Creates a country picker that fills the city picker. The city field is visible only when
         /// the chosen country is Colombia.
         /// </summary>
-        public static Picker DarPickerPais(string label, EntryHelp pickerCiudad1, Picker pickerCiudad)
+        public static Picker DarPickerPais(string label, EntryHelp entryCiudad, Picker pickerCiudad)
         {
             Picker pickerPais = new Picker { Title = label, VerticalOptions = LayoutOptions.CenterAndExpand };
             foreach (PAISES pais in RegistroAudiovisual.listPAISES)
@@ -426,11 +426,11 @@ this.direccionDibujante, this.telefonoDibujante,
                     LlenarCiudad(pickerCiudad, pais1);
                     if (nac.ToLower() == RegistroPage2.PAIS_COLOMBIA)
                     {
-                        pickerCiudad1.IsVisible = true;
+                        entryCiudad.IsVisible = true;
                     }
                     else
                     {
-                        pickerCiudad1.IsVisible = false;
+                        entryCiudad.IsVisible = false;
                     }
                 }
             };

@@ -79,7 +79,7 @@ namespace PELTEVAN
         /// <summary>
         /// helper del tipo de documento
         /// </summary>
-        private EntryHelp pickerTipoDoc1;
+        private EntryHelp entryTipoDoc;
         /// <summary>
         /// helper del número de documento
         /// </summary>
@@ -87,23 +87,23 @@ namespace PELTEVAN
         /// <summary>
         /// helper de la nacionalidad
         /// </summary>
-        private EntryHelp pickerNacionalidad1;
+        private EntryHelp entryNacionalidad;
         /// <summary>
         /// helper de fecha de nacimiento
         /// </summary>
-        private EntryHelp fechaNacimiento1;
+        private EntryHelp entryFechaNacimiento;
         /// <summary>
         /// helper de sexo
         /// </summary>
-        private EntryHelp pickerSexo1;
+        private EntryHelp entrySexo;
         /// <summary>
         /// helper para pais
         /// </summary>
-        private EntryHelp pickerPais1;
+        private EntryHelp entryPais;
         /// <summary>
         /// helper para ciudad
         /// </summary>
-        private EntryHelp pickerCiudad1;
+        private EntryHelp entryCiudad;
         /// <summary>
         /// stacktlayout del paso 2
         /// </summary>
@@ -216,27 +216,27 @@ namespace PELTEVAN
                     //si el pais es colombia se activa el pickerCiudad de lo contrari no
                     if (paisStr.ToLower() == RegistroPage2.PAIS_COLOMBIA)
                     {
-                        this.pickerCiudad1.IsVisible = true;
+                        this.entryCiudad.IsVisible = true;
                     }
                     else
                     {
-                        this.pickerCiudad1.IsVisible = false;
+                        this.entryCiudad.IsVisible = false;
                     }
                     // The city is required only while its field is shown.
-                    this.pickerCiudad1.obligatorio = this.pickerCiudad1.IsVisible;
+                    this.entryCiudad.obligatorio = this.entryCiudad.IsVisible;
                 }
             };
 
 
 
-            pickerTipoDoc1 = new EntryHelp(this, pickerTipoDoc,true);
-            pickerNacionalidad1 = new EntryHelp(this, pickerNacionalidad,true);
+            entryTipoDoc = new EntryHelp(this, pickerTipoDoc,true);
+            entryNacionalidad = new EntryHelp(this, pickerNacionalidad,true);
             // The birth date helper is built with its own label because the DatePicker has no
             // Title.
-            fechaNacimiento1 = new EntryHelp(this, fechaNacimiento,"Fecha de nacimiento",true);
-            pickerSexo1 = new EntryHelp(this, pickerSexo,true);
-            pickerPais1 = new EntryHelp(this, pickerPais,true);
-            pickerCiudad1 = new EntryHelp(this, pickerCiudad,true);
+            entryFechaNacimiento = new EntryHelp(this, fechaNacimiento,"Fecha de nacimiento",true);
+            entrySexo = new EntryHelp(this, pickerSexo,true);
+            entryPais = new EntryHelp(this, pickerPais,true);
+            entryCiudad = new EntryHelp(this, pickerCiudad,true);
 
             //se agregan a la vista los elementos, es un scroll para que si no caben en la pantalla lo puedas navegar
             this.paso2 = new StackLayout()
@@ -248,14 +248,14 @@ namespace PELTEVAN
                     new Label {Text="Por favor continue con estos campos, los campos con * son obligatorios.",
                         VerticalOptions = LayoutOptions.CenterAndExpand,
                         HorizontalOptions = LayoutOptions.FillAndExpand,FontSize=Device.GetNamedSize (NamedSize.Medium, typeof(Label))},
-                    pickerNacionalidad1,
-                    pickerTipoDoc1,
+                    entryNacionalidad,
+                    entryTipoDoc,
                     numDoc,
-                    fechaNacimiento1,
-                    pickerSexo1,
+                    entryFechaNacimiento,
+                    entrySexo,
                     pickerEducacion,
-                    pickerPais1,
-                    pickerCiudad1,
+                    entryPais,
+                    entryCiudad,
                     direccion,
                     telefono,
                     telefonoAlt,
@@ -550,17 +550,17 @@ namespace PELTEVAN
                     fax.SetText(personaActual.fax);
 
 
-                    pickerTipoDoc1.SetText(personaActual.tipoDocumento);
-                    pickerTipoDoc1.EsconderError();
-                    pickerNacionalidad1.SetText(personaActual.nacionalidad);
-                    pickerNacionalidad1.EsconderError();
-                    fechaNacimiento1.SetText(personaActual.fechNacimiento);
-                    fechaNacimiento1.EsconderError();
-                    pickerSexo1.SetText(personaActual.genero);
-                    pickerSexo1.EsconderError();
-                    pickerPais1.SetText(personaActual.pais);
-                    pickerPais1.EsconderError();
-                    pickerCiudad1.EsconderError();
+                    entryTipoDoc.SetText(personaActual.tipoDocumento);
+                    entryTipoDoc.EsconderError();
+                    entryNacionalidad.SetText(personaActual.nacionalidad);
+                    entryNacionalidad.EsconderError();
+                    entryFechaNacimiento.SetText(personaActual.fechNacimiento);
+                    entryFechaNacimiento.EsconderError();
+                    entrySexo.SetText(personaActual.genero);
+                    entrySexo.EsconderError();
+                    entryPais.SetText(personaActual.pais);
+                    entryPais.EsconderError();
+                    entryCiudad.EsconderError();
                 }
                 else
                 {
@@ -570,12 +570,12 @@ namespace PELTEVAN
                     telefono.Reiniciar();
                     telefonoAlt.Reiniciar();
                     fax.Reiniciar();
-                    pickerTipoDoc1.Reiniciar();
-                    pickerNacionalidad1.Reiniciar();
-                    fechaNacimiento1.Reiniciar();
-                    pickerSexo1.Reiniciar();
-                    pickerPais1.Reiniciar();
-                    pickerCiudad1.Reiniciar();
+                    entryTipoDoc.Reiniciar();
+                    entryNacionalidad.Reiniciar();
+                    entryFechaNacimiento.Reiniciar();
+                    entrySexo.Reiniciar();
+                    entryPais.Reiniciar();
+                    entryCiudad.Reiniciar();
                 }
                 // Preselecting the Colombian nationality here raises SelectedIndexChanged, which
                 // is what first fills the document type picker. That picker is built empty because
@@ -624,7 +624,7 @@ namespace PELTEVAN
             // date and any later date fail.
             DateTime fechaNow = DateTime.Today;
             if (fechaFormulario >= fechaNow) {
-                this.fechaNacimiento1.MostrarError("La fecha debe ser menor a la actual");
+                this.entryFechaNacimiento.MostrarError("La fecha debe ser menor a la actual");
                 contador++;
             }
             // Every check runs even after an earlier failure, so all error messages show at once.
@@ -675,7 +675,7 @@ namespace PELTEVAN
                         return (pais2.PAI_NAC == pickerNacionalidad.Items[pickerNacionalidad.SelectedIndex]);
                     });
                 personaActual.nacionalidad = pais.PAI_ID.ToString();
-                personaActual.fechNacimiento = (DateTime)this.fechaNacimiento1.GetText();
+                personaActual.fechNacimiento = (DateTime)this.entryFechaNacimiento.GetText();
                 // Gender is sent as the picker index: 0 is MASCULINO and 1 is FEMENINO, in the
                 // order DarPickerSexo adds them.
                 personaActual.genero = pickerSexo.SelectedIndex;

@@ -23,7 +23,7 @@ namespace PELTEVAN
 
         // Campos del formulario
         protected Entry editRegContrato;
-        protected EntryHelp editRegContrato2;
+        protected EntryHelp entryRegContrato;
 
         public DocumentoFormato solicitud;
         protected String tituloSolicitud;
@@ -50,8 +50,8 @@ namespace PELTEVAN
             // Campo Registro de contrato
             editRegContrato = new Entry { Placeholder = "Registro de contrato" };
             // Hidden by default, so it is skipped by EsValido until a subclass makes it visible.
-            editRegContrato2 = new EntryHelp(this, editRegContrato, "El número de registro de derecho de autor del contrato al que está vinculado esta solicitud", false);
-            editRegContrato2.IsVisible = false;
+            entryRegContrato = new EntryHelp(this, editRegContrato, "El número de registro de derecho de autor del contrato al que está vinculado esta solicitud", false);
+            entryRegContrato.IsVisible = false;
 
             // Términos y condiciones
             PeltevanDatabase db = PeltevanDatabase.getInstance();
@@ -176,7 +176,7 @@ namespace PELTEVAN
 
             // Limpiando los controles del formulario general
             editRegContrato.Text = String.Empty;
-            editRegContrato2.EsconderError();
+            entryRegContrato.EsconderError();
 
             // Llamar a EsconderError en todos los EntryHelp del formulario
             IList<View> lista = ((StackLayout)paginaFormulario.Content).Children;
