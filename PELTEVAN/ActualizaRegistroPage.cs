@@ -21,7 +21,7 @@ namespace PELTEVAN
 		private EntryHelp nombres;
 		private EntryHelp primerApellido;
 		private EntryHelp segundoApellido;
-		private Switch enviarSpam;
+		private Switch enviarBoletin;
 		private StackLayout paso1;
 		private DatePicker fechaNacimiento;
 		private EntryHelp direccion;
@@ -151,33 +151,33 @@ namespace PELTEVAN
 
 			correoAlt = new EntryHelp (this, new Entry { Placeholder = "* Email alternativo" }, App.PATRON_CORREO, "No es un correo válido", true);
 
-			var enviarSpamLbl = new Label {
+			var enviarBoletinLbl = new Label {
 				Text = "Enviar boletín",
 				HorizontalOptions = LayoutOptions.Start,
 				FontSize = App.SIZE_TXT_MEDIANO,
 				TextColor = Color.White,
 			};
 
-			enviarSpam = new Switch () { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = true };
+			enviarBoletin = new Switch () { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = true };
 
-			enviarSpam.Toggled += (object sender, ToggledEventArgs e) => 
+			enviarBoletin.Toggled += (object sender, ToggledEventArgs e) => 
 			{
 				// personaActual is null until datosPersona runs, so a toggle before that only
 				// changes the label.
-				if (enviarSpam.IsToggled) {
+				if (enviarBoletin.IsToggled) {
 					if (personaActual != null) {
 						personaActual.recibirBoletin = true;
 					}
-					enviarSpamLbl.Text = "Enviar boletín";
+					enviarBoletinLbl.Text = "Enviar boletín";
 				} else {
 					if (personaActual != null) {
 						personaActual.recibirBoletin = false;
 					}
-					enviarSpamLbl.Text = "No enviar nada";
+					enviarBoletinLbl.Text = "No enviar nada";
 				}
 			};
 
-			var confirExpresSpamLayout = new Grid () {
+			var enviarBoletinGrid = new Grid () {
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				ColumnSpacing = 5.0, Padding = 0.0,
 				RowDefinitions =
@@ -190,8 +190,8 @@ namespace PELTEVAN
 					new ColumnDefinition { Width = GridLength.Auto },
 				}
 			};
-			confirExpresSpamLayout.Children.Add (enviarSpamLbl, 0, 0);
-			confirExpresSpamLayout.Children.Add (enviarSpam, 1, 0);
+			enviarBoletinGrid.Children.Add (enviarBoletinLbl, 0, 0);
+			enviarBoletinGrid.Children.Add (enviarBoletin, 1, 0);
 
 			paso1 = new StackLayout {
 				Spacing = 20,
@@ -206,7 +206,7 @@ namespace PELTEVAN
 						TextColor = Color.White,
 					},
 					correo,
-					confirExpresSpamLayout,
+					enviarBoletinGrid,
 					correoAlt,
 					nombres,
 					primerApellido,
@@ -262,7 +262,7 @@ namespace PELTEVAN
 			this.entryFechaNacimiento.SetText (personaActual.fechNacimiento);
 			this.fax.SetText (personaActual.fax);
 			// A person with no stored choice keeps the switch's default, on.
-			this.enviarSpam.IsToggled = personaActual.recibirBoletin ?? true;
+			this.enviarBoletin.IsToggled = personaActual.recibirBoletin ?? true;
 
 			// The stored ids are strings and are converted to Int16 before the lookup. A text that
 			// is not a number throws here.

@@ -24,7 +24,7 @@ namespace PELTEVAN
         EntryHelp nombres;
         EntryHelp primerApellido;
         EntryHelp segundoApellido;
-        Switch enviarSpam;
+        Switch enviarBoletin;
         StackLayout paso1;
         /// <summary>
         /// Collects the typed values and the newsletter flag. It is null until Reiniciar runs, and
@@ -86,7 +86,7 @@ namespace PELTEVAN
                       Placeholder = "* Email alternativo"
                   }, App.PATRON_CORREO, "No es un correo válido", true);
 
-            Label enviarSpamLbl = new Label
+            Label enviarBoletinLbl = new Label
             {
                 Text = "Enviar boletín",
                 HorizontalOptions = LayoutOptions.Start,
@@ -94,7 +94,7 @@ namespace PELTEVAN
                 TextColor = Color.White
             };
 
-            enviarSpam = new Switch
+            enviarBoletin = new Switch
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 IsToggled = true,
@@ -103,23 +103,23 @@ namespace PELTEVAN
             };
             // The handler can fire before personaActual exists, so both branches check it for null
             // before copying the switch state.
-            enviarSpam.Toggled += (object sender, ToggledEventArgs e) =>
+            enviarBoletin.Toggled += (object sender, ToggledEventArgs e) =>
             {
-                if (enviarSpam.IsToggled)
+                if (enviarBoletin.IsToggled)
                 {
                     if (personaActual != null)
                         personaActual.recibirBoletin = true;
-                    enviarSpamLbl.Text = "Enviar boletín";
+                    enviarBoletinLbl.Text = "Enviar boletín";
                 }
                 else
                 {
                     if (personaActual != null)
                         personaActual.recibirBoletin = false;
-                    enviarSpamLbl.Text = "No enviar nada";
+                    enviarBoletinLbl.Text = "No enviar nada";
                 }
             };
 
-            Grid enviarSpamGrid = new Grid
+            Grid enviarBoletinGrid = new Grid
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 ColumnSpacing = 5,
@@ -134,8 +134,8 @@ namespace PELTEVAN
                     new ColumnDefinition { Width = GridLength.Auto}
                 }
             };
-            enviarSpamGrid.Children.Add(enviarSpamLbl, 0, 0);
-            enviarSpamGrid.Children.Add(enviarSpam, 1, 0);
+            enviarBoletinGrid.Children.Add(enviarBoletinLbl, 0, 0);
+            enviarBoletinGrid.Children.Add(enviarBoletin, 1, 0);
 
             paso1 = new StackLayout
             {
@@ -155,7 +155,7 @@ namespace PELTEVAN
                     correo,
                     clave,
                     confirmaClave,
-                    enviarSpamGrid,
+                    enviarBoletinGrid,
                     correoAlt,
                     nombres,
                     primerApellido,
@@ -267,8 +267,8 @@ namespace PELTEVAN
             ((RegistroPage)instance).personaActual = new Persona();
             // Setting IsToggled raises Toggled only when the value changes. The next line
             // therefore copies the flag onto the new Persona explicitly.
-            enviarSpam.IsToggled = true;
-            ((RegistroPage)instance).personaActual.recibirBoletin = enviarSpam.IsToggled;
+            enviarBoletin.IsToggled = true;
+            ((RegistroPage)instance).personaActual.recibirBoletin = enviarBoletin.IsToggled;
         }
 
         /// <summary>
