@@ -51,11 +51,11 @@ namespace PELTEVAN
 		{
 			// The static lists are reloaded on every construction. The static picker helpers below
 			// read them, so they must be loaded before any Dar* call.
-			PeltevanDatabase thisInstance = PeltevanDatabase.getInstance ();
-			listTIPOSDOCUMENTO = thisInstance.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
-			listPAISES = thisInstance.GetTabla<PAISES> ("PAISES", "PAI_NAC");
-			listTIPONIVELEDUCATIVO = thisInstance.GetTabla<TIPONIVELEDUCATIVO> ("TIPONIVELEDUCATIVO", "NEDU_NIVEL");
-			listLUGAR = thisInstance.GetTabla<LUGAR> ("LUGAR", "LUG_CIU");
+			PeltevanDatabase database = PeltevanDatabase.getInstance ();
+			listTIPOSDOCUMENTO = database.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
+			listPAISES = database.GetTabla<PAISES> ("PAISES", "PAI_NAC");
+			listTIPONIVELEDUCATIVO = database.GetTabla<TIPONIVELEDUCATIVO> ("TIPONIVELEDUCATIVO", "NEDU_NIVEL");
+			listLUGAR = database.GetTabla<LUGAR> ("LUGAR", "LUG_CIU");
 
 			Title = "Actualizar datos";
 			BackgroundImage = App.TXT_IMG_FONDO;
@@ -239,9 +239,9 @@ namespace PELTEVAN
 
 		private void datosPersona()
 		{
-			PeltevanDatabase thisInstance = PeltevanDatabase.getInstance ();
+			PeltevanDatabase database = PeltevanDatabase.getInstance ();
 
-			List<Persona> ls = thisInstance.GetTabla<Persona> ("Persona", null);
+			List<Persona> ls = database.GetTabla<Persona> ("Persona", null);
 
 			// Takes the first stored Persona row as the current user, so at least one row must
 			// exist in the local table.
@@ -374,7 +374,7 @@ namespace PELTEVAN
 
 		public static Picker DarPickerTipoDoc(String label, int tipo)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
@@ -382,17 +382,17 @@ namespace PELTEVAN
 			if (tipo == 0) {
 
 				if (listTIPOSDOCUMENTO == null) {
-					PeltevanDatabase thisInstance = PeltevanDatabase.getInstance ();
-					listTIPOSDOCUMENTO = thisInstance.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
+					PeltevanDatabase database = PeltevanDatabase.getInstance ();
+					listTIPOSDOCUMENTO = database.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
 				}
 
 				foreach (TIPOSDOCUMENTO elemento in listTIPOSDOCUMENTO) {
-					pickerCountry.Items.Add (elemento.TDO_NOM);
+					picker.Items.Add (elemento.TDO_NOM);
 				}
 
 			}
 
-			return pickerCountry;
+			return picker;
 		}
 
 		/// <summary>
@@ -424,8 +424,8 @@ namespace PELTEVAN
 		{
 			picker.Items.Clear ();
 			if (listTIPOSDOCUMENTO == null) {
-				PeltevanDatabase thisInstance = PeltevanDatabase.getInstance ();
-				listTIPOSDOCUMENTO = thisInstance.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
+				PeltevanDatabase database = PeltevanDatabase.getInstance ();
+				listTIPOSDOCUMENTO = database.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
 			}
 
 			IEnumerator<TIPOSDOCUMENTO> enumTDoc = listTIPOSDOCUMENTO.GetEnumerator ();
@@ -480,16 +480,16 @@ namespace PELTEVAN
 
 		public static Picker DarPickerNacionalidad(String label, string predeter)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
 				
 			foreach (PAISES pais in listPAISES) {
-				pickerCountry.Items.Add (pais.PAI_NAC);
+				picker.Items.Add (pais.PAI_NAC);
 			}
 
-			return pickerCountry;
+			return picker;
 		}
 
 		private bool EsNivelSeleccionado (TIPONIVELEDUCATIVO nivel) =>
@@ -502,15 +502,15 @@ namespace PELTEVAN
 
 		public static Picker DarPickerSexo(String label)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
 
-			pickerCountry.Items.Add ("MASCULINO");
-			pickerCountry.Items.Add ("FEMENINO");
+			picker.Items.Add ("MASCULINO");
+			picker.Items.Add ("FEMENINO");
 
-			return pickerCountry;
+			return picker;
 		}
 
 		public static Picker DarPickerNivelEducativo()
@@ -520,16 +520,16 @@ namespace PELTEVAN
 
 		public static Picker DarPickerNivelEducativo(String label)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
 
 			foreach (TIPONIVELEDUCATIVO nivel in listTIPONIVELEDUCATIVO) {
-				pickerCountry.Items.Add (nivel.NEDU_NIVEL);
+				picker.Items.Add (nivel.NEDU_NIVEL);
 			}
 
-			return pickerCountry;
+			return picker;
 		}
 
 		public static Picker DarPickerPais()
@@ -539,15 +539,15 @@ namespace PELTEVAN
 
 		public static Picker DarPickerPais(String label)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
 			foreach (PAISES pais in listPAISES) {
-				pickerCountry.Items.Add (pais.PAI_NOM);
+				picker.Items.Add (pais.PAI_NOM);
 			}
 
-			return pickerCountry;
+			return picker;
 		}
 
 		private bool EsPaisSeleccionado (PAISES pais) =>
@@ -565,7 +565,7 @@ namespace PELTEVAN
 
 		public static Picker DarPickerCiudad(String label, int tipo)
 		{
-			Picker pickerCountry = new Picker {
+			Picker picker = new Picker {
 				Title = label,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
 			};
@@ -574,11 +574,11 @@ namespace PELTEVAN
 			if (tipo == 0) {
 
 				foreach (LUGAR lugar in listLUGAR) {
-					pickerCountry.Items.Add (lugar.LUG_CIU);
+					picker.Items.Add (lugar.LUG_CIU);
 				}
 			}
 
-			return pickerCountry;
+			return picker;
 		}
 
 		private async void ManejoEventoEnviar (object sender, EventArgs args)
@@ -647,8 +647,8 @@ namespace PELTEVAN
 						// been modified in memory.
 						if ("OK" == resultado.codigo) {
 							Sesion.GetInstance ().persona = this.personaActual;
-							PeltevanDatabase thisInstance = PeltevanDatabase.getInstance ();
-							thisInstance.updateTable<Persona> (this.personaActual);
+							PeltevanDatabase database = PeltevanDatabase.getInstance ();
+							database.updateTable<Persona> (this.personaActual);
 							await DisplayAlert ("Información", "Modificación realizada con éxito", "OK");
 							// Returns to the root page once the user has dismissed the success
 							// alert.

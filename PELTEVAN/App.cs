@@ -37,7 +37,7 @@ namespace PELTEVAN
 		public static Color COLOR_NEGRO = Color.FromHex ("000000");
 		public static Color COLOR_AZUL_PELTEVAN = Color.FromHex("3E3690");
 		public static Color COLOR_NARANJA_PELTEVAN = Color.FromHex("EB582F");
-		public static int MIN_ANCHO_SWITH = 100;
+		public static int MIN_ANCHO_SWITCH = 100;
 
 		public static string TXT_IMG_FONDO = "tilable_1_4.png";
 		public static String PATRON_CORREO = @"[_A-Za-z0-9-\+]+(\.[_A-Za-z0-9-]+)*@" + @"[A-Za-z0-9-]+(\.[A-Za-z0-9-]+)*(\.[A-Za-z]{2,})";

@@ -133,7 +133,7 @@ namespace PELTEVAN
                 contenedorResumen.IsVisible = true;
             };
 
-            View innnerWebview = contenedorResumen;
+            View innerWebview = contenedorResumen;
             // On iOS the WebView is wrapped in a ScrollView so the oversized 1000x1000 content can
             // be scrolled within the star row.
             if (Device.OS == TargetPlatform.iOS)
@@ -143,7 +143,7 @@ namespace PELTEVAN
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Content = contenedorResumen
                 };
-                innnerWebview = outerScrollview;
+                innerWebview = outerScrollview;
             }
 
             Grid grid = new Grid
@@ -166,7 +166,7 @@ namespace PELTEVAN
             };
             grid.Children.Add(new Label { Text = mensaje, VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, FontSize = App.lineHeight, TextColor = Color.White }, 0, 0);
 
-            grid.Children.Add(innnerWebview, 0, 1);
+            grid.Children.Add(innerWebview, 0, 1);
 
             grid.Children.Add(new StackLayout() { Spacing = 50, Padding = 0, Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.CenterAndExpand,
                                                              Children = {botonEnviar, botonRegresar}
@@ -233,10 +233,10 @@ namespace PELTEVAN
                     ((InicioPage)(InicioPage.GetPage())).AgregarSolicitud(solicitud);
 
                     App.getInstance().indicadorOff();
-                    PeltevanDatabase banco = PeltevanDatabase.getInstance();
+                    PeltevanDatabase database = PeltevanDatabase.getInstance();
                     // Local draft storage and the static form singletons are cleared only after a
                     // confirmed filing, so a failed send keeps the draft editable.
-                    banco.DeleteMemoria();
+                    database.DeleteMemoria();
 
                     RegistroArtistico.instance = null;
                     RegistroAudiovisual.instance = null;

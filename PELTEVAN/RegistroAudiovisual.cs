@@ -243,9 +243,9 @@ namespace PELTEVAN
             this.direccionDibujante = new EntryHelp(this, new Entry { Placeholder = "Dirección dibujante" }, false); this.direccionDibujante.firstUpper = true;
             this.telefonoDibujante = new EntryHelp(this, new Entry { Placeholder = "Teléfono dibujante" }, false);
 
-            this.switcherGuionista = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = true, HeightRequest=20, WidthRequest = App.MIN_ANCHO_SWITH };
-            this.switcherMusico = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = false, HeightRequest = 20, WidthRequest = App.MIN_ANCHO_SWITH };
-            this.switcherDibujante = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = false, HeightRequest = 20, WidthRequest = App.MIN_ANCHO_SWITH };
+            this.switcherGuionista = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = true, HeightRequest=20, WidthRequest = App.MIN_ANCHO_SWITCH };
+            this.switcherMusico = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = false, HeightRequest = 20, WidthRequest = App.MIN_ANCHO_SWITCH };
+            this.switcherDibujante = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = false, HeightRequest = 20, WidthRequest = App.MIN_ANCHO_SWITCH };
 
             
             // The scriptwriter switch starts toggled, but no Toggled event fires at construction.
@@ -438,26 +438,26 @@ this.direccionDibujante, this.telefonoDibujante,
         }
 
         /// <summary>
-        /// Builds a label plus switch row and hooks the switch to ToggleGuionista. When the switch
+        /// Builds a label plus switch row and hooks the switch to TogglePersona. When the switch
         /// turns on, the block's visibility is set to direccion; when it turns off, it is set to
         /// !direccion. The scriptwriter row passes false, so its fields are hidden while "El
         /// guionista soy yo" is on. The musician and illustrator rows pass true, so their fields
         /// show while their switch is on.
         /// </summary>
-        private Grid crearSwitch(string labelOn, string labelOff, Switch switcherGuionista, int tipo, bool direccion)
+        private Grid crearSwitch(string labelOn, string labelOff, Switch switcher, int tipo, bool direccion)
         {
-            var guionistaLabel = new Label { Text = labelOn, HorizontalOptions = LayoutOptions.Start, FontSize = App.SIZE_TXT_MEDIANO, TextColor = Color.White };
-            switcherGuionista.Toggled += (sender, e) =>
+            var label = new Label { Text = labelOn, HorizontalOptions = LayoutOptions.Start, FontSize = App.SIZE_TXT_MEDIANO, TextColor = Color.White };
+            switcher.Toggled += (sender, e) =>
             {
-                if (switcherGuionista.IsToggled)
+                if (switcher.IsToggled)
                 {
-                    this.ToggleGuionista(tipo, direccion);
-                    guionistaLabel.Text = labelOff;
+                    this.TogglePersona(tipo, direccion);
+                    label.Text = labelOff;
                 }
                 else
                 {
-                    this.ToggleGuionista(tipo, !direccion);
-                    guionistaLabel.Text = labelOn;
+                    this.TogglePersona(tipo, !direccion);
+                    label.Text = labelOn;
                 }
 
             };
@@ -471,8 +471,8 @@ this.direccionDibujante, this.telefonoDibujante,
                 ColumnDefinitions = { new ColumnDefinition { Width =  new GridLength(1, GridUnitType.Star) }, new ColumnDefinition { Width = GridLength.Auto } },
                 Children =
                     {
-                        { guionistaLabel, 0, 0 },
-                        { switcherGuionista, 1, 0 }
+                        { label, 0, 0 },
+                        { switcher, 1, 0 }
                     }
 
             };
@@ -505,7 +505,7 @@ this.direccionDibujante, this.telefonoDibujante,
         /// are set to the Colombia values whether valor is true or false, so hidden blocks also
         /// hold defaults.
         /// </summary>
-        public void ToggleGuionista(int tipo, bool valor)
+        public void TogglePersona(int tipo, bool valor)
         {
             switch (tipo)
             {
@@ -583,7 +583,7 @@ this.direccionDibujante, this.telefonoDibujante,
 
         /// <summary>
         /// Order matters here. Setting the switch to true may fire Toggled; the three
-        /// ToggleGuionista calls then explicitly hide all person blocks, whatever the switch
+        /// TogglePersona calls then explicitly hide all person blocks, whatever the switch
         /// handlers did.
         /// </summary>
         public override void reiniciarCampos()
@@ -596,9 +596,9 @@ this.direccionDibujante, this.telefonoDibujante,
             this.editDuracionMinuto.Value = this.editDuracionMinuto.Minimum; ;
             this.editDuracionSegundo.Value = this.editDuracionSegundo.Minimum; ;
             this.switcherGuionista.IsToggled = true;
-            ToggleGuionista(0, false);
-            ToggleGuionista(1, false);
-            ToggleGuionista(2, false);
+            TogglePersona(0, false);
+            TogglePersona(1, false);
+            TogglePersona(2, false);
             this.ModeloActores.Clear();
             this.listaActores.HeightRequest = this.ModeloActores.Count * this.alturaCeldaActor;
         }
@@ -830,20 +830,20 @@ this.direccionDibujante, this.telefonoDibujante,
         /// throws; a country without cities leaves no city. This relies on the pickers holding
         /// values taken from the same static lists.
         /// </summary>
-        private void asignarPersona(Persona guionista, EntryHelp nombre, EntryHelp ape1, EntryHelp ape2, EntryHelp nac, EntryHelp tipoDoc, EntryHelp numeDoc, EntryHelp paisEntr, EntryHelp lugarEntr, EntryHelp dirEntr, EntryHelp correoEntr, EntryHelp telefonoEntr)
+        private void asignarPersona(Persona persona, EntryHelp nombre, EntryHelp ape1, EntryHelp ape2, EntryHelp nac, EntryHelp tipoDoc, EntryHelp numeDoc, EntryHelp paisEntr, EntryHelp lugarEntr, EntryHelp dirEntr, EntryHelp correoEntr, EntryHelp telefonoEntr)
         {
-            guionista.nombres = (string)nombre.GetText();
+            persona.nombres = (string)nombre.GetText();
             // The return value of GetText is cast directly to string, so the help wrapper must
             // return a string for a text field.
-            guionista.apellido1 = (string)ape1.GetText();
-            guionista.apellido2 = (string)ape2.GetText();
+            persona.apellido1 = (string)ape1.GetText();
+            persona.apellido2 = (string)ape2.GetText();
             string nacS = (string)nac.GetText();
             PAISES p = listPAISES.Find(pais => pais.PAI_NAC == nacS);
-            guionista.nacionalidad = ""+p.PAI_ID;
+            persona.nacionalidad = ""+p.PAI_ID;
             string regTdoNom = (string)tipoDoc.GetText();
             TIPOSDOCUMENTO td = listTIPOSDOCUMENTO.Find(tipodoc => tipodoc.TDO_NOM == regTdoNom);
-            guionista.tipoDocumento = ""+td.TDO_ID;
-            guionista.numeroDocumento = (string)numeDoc.GetText();
+            persona.tipoDocumento = ""+td.TDO_ID;
+            persona.numeroDocumento = (string)numeDoc.GetText();
 
             string paiNom = (string)paisEntr.GetText();
             PAISES pais1 = listPAISES.Find(pais => pais.PAI_NOM == paiNom);
@@ -851,12 +851,12 @@ this.direccionDibujante, this.telefonoDibujante,
             // The city is matched only by name, without the country. If two countries share a city
             // name, the first match in listLUGAR wins.
             LUGAR lugar1 = listLUGAR.Find(lugar => lugar.LUG_CIU == lugaNom);
-            guionista.pais = ""+pais1.PAI_ID;
-            guionista.lugar = lugar1 == null ? null : ""+lugar1.LUG_ID;
+            persona.pais = ""+pais1.PAI_ID;
+            persona.lugar = lugar1 == null ? null : ""+lugar1.LUG_ID;
 
-            guionista.direccion = (string)dirEntr.GetText();
-            guionista.email1 = (string)correoEntr.GetText();
-            guionista.telefono1 = (string)telefonoEntr.GetText();
+            persona.direccion = (string)dirEntr.GetText();
+            persona.email1 = (string)correoEntr.GetText();
+            persona.telefono1 = (string)telefonoEntr.GetText();
         }
 
         /// <summary>

@@ -99,7 +99,7 @@ namespace PELTEVAN
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 IsToggled = true,
                 HeightRequest = 20,
-                WidthRequest = App.MIN_ANCHO_SWITH
+                WidthRequest = App.MIN_ANCHO_SWITCH
             };
             // The handler can fire before personaActual exists, so both branches check it for null
             // before copying the switch state.

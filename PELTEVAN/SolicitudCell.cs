@@ -32,11 +32,11 @@ namespace PELTEVAN
 		}
 		static StackLayout CreateNameLayout ()
 		{
-		var firstName = new Label {
+		var titulo = new Label {
 				FontSize = Device.GetNamedSize (NamedSize.Large, typeof(Label)),
 				HorizontalOptions = LayoutOptions.FillAndExpand
 			};
-			firstName.SetBinding (Label.TextProperty, "titulo");
+			titulo.SetBinding (Label.TextProperty, "titulo");
 			
 			
 			var radicado = new Label {
@@ -65,7 +65,7 @@ namespace PELTEVAN
 				Orientation = StackOrientation.Vertical,
 				Children =
 				{
-					firstName,
+					titulo,
 					
 					new StackLayout
 					{
