@@ -35,17 +35,17 @@ namespace PELTEVAN
             editTemp.SetBinding(Entry.TextProperty, "nombres");
             // No owner page is passed, unlike the form fields in SolRegistro.
             editNombres = new EntryHelp(null, editTemp, false);
-            editNombres.firstUpper = true;
+            editNombres.upperCase = true;
 
             editTemp = new Entry { Placeholder = "* 1er apellido" };
             editTemp.SetBinding(Entry.TextProperty, "apellido1");
             editApellido1 = new EntryHelp(null, editTemp, false);
-            editApellido1.firstUpper = true;
+            editApellido1.upperCase = true;
 
             editTemp = new Entry { Placeholder = "2do apellido" };
             editTemp.SetBinding(Entry.TextProperty, "apellido2");
             editApellido2 = new EntryHelp(null, editTemp, false);
-            editApellido2.firstUpper = true;
+            editApellido2.upperCase = true;
 
             StackLayout nombreRow = new StackLayout
             {

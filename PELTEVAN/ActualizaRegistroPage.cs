@@ -63,11 +63,11 @@ namespace PELTEVAN
 			// The email is shown read-only and is still checked against the email pattern.
 			correo = new EntryHelp (this, new Entry { Placeholder = "* Email", IsEnabled = false }, App.PATRON_CORREO, "No es un correo válido", true);
 			nombres = new EntryHelp (this, new Entry { Placeholder = "* Nombres" }, true);
-			nombres.firstUpper = true;
+			nombres.upperCase = true;
 			primerApellido = new EntryHelp (this, new Entry { Placeholder = "* Primer apellido" }, true);
-			primerApellido.firstUpper = true;
+			primerApellido.upperCase = true;
 			segundoApellido = new EntryHelp (this, new Entry { Placeholder = "Segundo apellido" }, false);
-			segundoApellido.firstUpper = true;
+			segundoApellido.upperCase = true;
 
 			// A tipo other than 0 leaves the picker empty. LlenarPickerTipoDoc fills it once the
 			// nationality is known.

@@ -24,7 +24,7 @@ namespace PELTEVAN
         Page padre;
         Label val;
         string sufijo0;
-        public bool firstUpper;
+        public bool upperCase;
         string help1;
         int? maxSize;
 
@@ -112,8 +112,8 @@ namespace PELTEVAN
                 // Uppercasing sets Text, which fires TextChanged again; the second pass changes
                 // nothing, so it stops there.
                 entry.TextChanged += (object sender, TextChangedEventArgs e) => {
-                    if(firstUpper) {
-                        FirstUpperCase();
+                    if(upperCase) {
+                        UpperCase();
                     }
                 EsValido();
                 };
@@ -229,10 +229,9 @@ namespace PELTEVAN
         }
 
         /// <summary>
-        /// Despite the name, every character is uppercased, e.g. "oil on canvas" becomes "OIL ON
-        /// CANVAS".
+        /// Uppercases every character, e.g. "oil on canvas" becomes "OIL ON CANVAS".
         /// </summary>
-        public void FirstUpperCase () {
+        public void UpperCase () {
             if(dato.GetType() == typeof(Entry)) {
                 Entry entry = (Entry) this.dato;
                 if(entry.Text != null && entry.Text.ToString() != null && entry.Text.Length > 0) {

@@ -58,10 +58,10 @@ namespace PELTEVAN
             editTitulo = new Entry { Placeholder = "* Título de la obra" };
             // Required with no pattern, so only emptiness and the 100-character limit are checked.
             EntryHelp entryTitulo = new EntryHelp(this, editTitulo, true);
-            entryTitulo.firstUpper = true;
+            entryTitulo.upperCase = true;
             entryTitulo.setMaxSize(100);
             entryDescripcion = new EntryHelp(this, editDescr, "En este campo debe realizar una breve descripción de la obra. Tenga en cuenta que la descripción versa sobre la obra en sí misma y no sobre el contenido conceptual, intencionalidad o finalidad de la misma.", true);
-            entryDescripcion.firstUpper = true;
+            entryDescripcion.upperCase = true;
             entryDescripcion.setMaxSize(500);
 
             #endregion 
@@ -195,7 +195,7 @@ namespace PELTEVAN
             reg.registroContrato = editRegContrato.Text;
             // Uppercases the description before copying it, so the stored text matches what the
             // field shows.
-            entryDescripcion.FirstUpperCase();
+            entryDescripcion.UpperCase();
 
             reg.descripcion = editDescr.Text;
 

@@ -196,7 +196,7 @@ namespace PELTEVAN
             this.editDescr = new Editor { Text = "" }; this.editDescr.HeightRequest = App.lineHeight * 10;
             this.editTitulo = new Entry { Placeholder = "* Título de la obra" };
             // The title is limited to 100 characters and the synopsis below to 500.
-            EntryHelp entryTitulo = new EntryHelp(this, this.editTitulo, true); entryTitulo.firstUpper = true; entryTitulo.setMaxSize(100);
+            EntryHelp entryTitulo = new EntryHelp(this, this.editTitulo, true); entryTitulo.upperCase = true; entryTitulo.setMaxSize(100);
 
             this.botonAddActor = new Button { Text = "Agregar actor", TextColor = Color.White, BackgroundColor = Color.FromHex("46AE4F"), HorizontalOptions = LayoutOptions.FillAndExpand };
             this.ModeloActores = new ObservableCollection<Persona>();
@@ -210,37 +210,37 @@ namespace PELTEVAN
                     this.agregarActor("", "", "");
                 };
 
-            this.editGuionistaNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres guionista" }, true); this.editGuionistaNombre.firstUpper = true;
-            this.editGuionistaApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido guionista" }, true); this.editGuionistaApellido1.firstUpper = true;
-            this.editGuionistaApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido guionista" }, false); this.editGuionistaApellido2.firstUpper = true;
+            this.editGuionistaNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres guionista" }, true); this.editGuionistaNombre.upperCase = true;
+            this.editGuionistaApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido guionista" }, true); this.editGuionistaApellido1.upperCase = true;
+            this.editGuionistaApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido guionista" }, false); this.editGuionistaApellido2.upperCase = true;
             this.editGuionistaNacionalidad = new EntryHelp(this, this.pickerNacionalidad, true);
             this.editGuionistaTipoDoc = new EntryHelp(this, this.pickerTipoDocumento, true);
-            this.editGuionistaNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento guionista" }, true); this.editGuionistaNumDoc.firstUpper = true;
+            this.editGuionistaNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento guionista" }, true); this.editGuionistaNumDoc.upperCase = true;
 
             this.correoGuionista = new EntryHelp(this, new Entry { Placeholder = "Correo guionista" }, App.PATRON_CORREO, "No es un correo válido", false);
-            this.direccionGuionista = new EntryHelp(this, new Entry { Placeholder = "Dirección guionista" }, false); this.direccionGuionista.firstUpper = true;
+            this.direccionGuionista = new EntryHelp(this, new Entry { Placeholder = "Dirección guionista" }, false); this.direccionGuionista.upperCase = true;
             this.telefonoGuionista = new EntryHelp(this, new Entry { Placeholder = "Teléfono guionista" }, false);
 
-            this.editMusicoNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres músico" }, true); this.editMusicoNombre.firstUpper = true;
-            this.editMusicoApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido músico" }, true); this.editMusicoApellido1.firstUpper = true;
-            this.editMusicoApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido músico" }, false); this.editMusicoApellido2.firstUpper = true;
+            this.editMusicoNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres músico" }, true); this.editMusicoNombre.upperCase = true;
+            this.editMusicoApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido músico" }, true); this.editMusicoApellido1.upperCase = true;
+            this.editMusicoApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido músico" }, false); this.editMusicoApellido2.upperCase = true;
             this.editMusicoNacionalidad = new EntryHelp(this, this.pickerNacionalidad2, true);
             this.editMusicoTipoDoc = new EntryHelp(this, this.pickerTipoDocumento2, true);
-            this.editMusicoNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento músico" }, true); this.editMusicoNumDoc.firstUpper = true;
+            this.editMusicoNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento músico" }, true); this.editMusicoNumDoc.upperCase = true;
 
             this.correoMusico = new EntryHelp(this, new Entry { Placeholder = "Correo músico" }, App.PATRON_CORREO, "No es un correo válido", false);
-            this.direccionMusico = new EntryHelp(this, new Entry { Placeholder = "Dirección músico" }, false); this.direccionMusico.firstUpper = true;
+            this.direccionMusico = new EntryHelp(this, new Entry { Placeholder = "Dirección músico" }, false); this.direccionMusico.upperCase = true;
             this.telefonoMusico = new EntryHelp(this, new Entry { Placeholder = "Teléfono músico" }, false);
 
-            this.editDibujanteNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres dibujante" }, true); this.editDibujanteNombre.firstUpper = true;
-            this.editDibujanteApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido dibujante" }, true); this.editDibujanteApellido1.firstUpper = true;
-            this.editDibujanteApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido dibujante" }, false); this.editDibujanteApellido2.firstUpper = true;
+            this.editDibujanteNombre = new EntryHelp(this, new Entry { Placeholder = "* Nombres dibujante" }, true); this.editDibujanteNombre.upperCase = true;
+            this.editDibujanteApellido1 = new EntryHelp(this, new Entry { Placeholder = "* 1er apellido dibujante" }, true); this.editDibujanteApellido1.upperCase = true;
+            this.editDibujanteApellido2 = new EntryHelp(this, new Entry { Placeholder = "2do apellido dibujante" }, false); this.editDibujanteApellido2.upperCase = true;
             this.editDibujanteNacionalidad = new EntryHelp(this, this.pickerNacionalidad3, true);
             this.editDibujanteTipoDoc = new EntryHelp(this, this.pickerTipoDocumento3, true);
-            this.editDibujanteNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento dibujante" }, true); this.editDibujanteNumDoc.firstUpper = true;
+            this.editDibujanteNumDoc = new EntryHelp(this, new Entry { Placeholder = "* Número documento dibujante" }, true); this.editDibujanteNumDoc.upperCase = true;
 
             this.correoDibujante = new EntryHelp(this, new Entry { Placeholder = "Correo dibujante" }, App.PATRON_CORREO, "No es un correo válido", false);
-            this.direccionDibujante = new EntryHelp(this, new Entry { Placeholder = "Dirección dibujante" }, false); this.direccionDibujante.firstUpper = true;
+            this.direccionDibujante = new EntryHelp(this, new Entry { Placeholder = "Dirección dibujante" }, false); this.direccionDibujante.upperCase = true;
             this.telefonoDibujante = new EntryHelp(this, new Entry { Placeholder = "Teléfono dibujante" }, false);
 
             this.switcherGuionista = new Switch { HorizontalOptions = LayoutOptions.EndAndExpand, IsToggled = true, HeightRequest=20, WidthRequest = App.MIN_ANCHO_SWITCH };
@@ -764,7 +764,7 @@ this.direccionDibujante, this.telefonoDibujante,
             old.paisOrigen = paisOrigenSelec;
 
 
-            this.entryDescripcion.FirstUpperCase();
+            this.entryDescripcion.UpperCase();
             old.descripcion = this.editDescr.Text;
 
             // The same session Persona instance is assigned to director, producer, author and

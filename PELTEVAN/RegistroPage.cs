@@ -46,19 +46,19 @@ namespace PELTEVAN
                 {
                     Placeholder = "* Nombres"
                 }, true);
-            nombres.firstUpper = true;
+            nombres.upperCase = true;
             primerApellido = new EntryHelp(this,
                 new Entry
                 {
                     Placeholder = "* Primer apellido"
                 }, true);
-            primerApellido.firstUpper = true;
+            primerApellido.upperCase = true;
             segundoApellido = new EntryHelp(this,
                 new Entry
                 {
                     Placeholder = "Segundo apellido"
                 }, false);
-            segundoApellido.firstUpper = true;
+            segundoApellido.upperCase = true;
 
             botonSiguiente = new Button
             {

@@ -167,7 +167,7 @@ namespace PELTEVAN
 
 
             numDoc = new EntryHelp(this, new Entry { Placeholder = "* Número de documento" },true);
-            numDoc.firstUpper = true;
+            numDoc.upperCase = true;
             fechaNacimiento = new DatePicker{ Format = "d"};
             direccion = new EntryHelp(this, new Entry { Placeholder = "* Dirección" },true);
             telefono = new EntryHelp(this, new Entry { Placeholder = "Teléfono" },false);
