@@ -494,7 +494,7 @@ namespace PELTEVAN
             return result;
         }
 
-        public async static Task<SolicitudRegistrada> getSolicitudes1(int PER_ID) 
+        public async static Task<SolicitudRegistrada> getSolicitudesRegistradas(int PER_ID) 
         {
             SolicitudRegistrada respuesta = null;
             SolicitudRegistrada result;

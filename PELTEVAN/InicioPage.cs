@@ -299,7 +299,7 @@ namespace PELTEVAN
                     // Artistic, audiovisual and other requests are merged into one list.
                     // AgregarSolicitud places each by date, so the order they arrive in does not
                     // matter.
-                    SolicitudRegistrada solicitudes = await HttpClientHelper.getSolicitudes1(val);
+                    SolicitudRegistrada solicitudes = await HttpClientHelper.getSolicitudesRegistradas(val);
                     
                     if (solicitudes != null)
                     {

@@ -11,7 +11,7 @@ namespace PELTEVAN
     /// </summary>
     public class RecuperacionPage : TabbedPage
     {
-        private Button botonBuscar, botonBuscar2, botonRecuperar1,botonRecuperar2;
+        private Button botonBuscar, botonEnviar, botonRecuperar1,botonRecuperar2;
         private EntryHelp correo;
         private Picker pickerTipoDoc;
         private EntryHelp numDoc;
@@ -39,11 +39,11 @@ namespace PELTEVAN
             //definir picker
             this.pickerTipoDoc = new Picker { Title = "* Tipo de documento", VerticalOptions = LayoutOptions.CenterAndExpand };
             this.botonBuscar = new Button { Text = "Buscar", TextColor = Color.White, BackgroundColor = App.COLOR_VERDE_PELTEVAN };
-            this.botonBuscar2 = new Button { Text = "Enviar", TextColor = Color.White, BackgroundColor = App.COLOR_VERDE_PELTEVAN };
+            this.botonEnviar = new Button { Text = "Enviar", TextColor = Color.White, BackgroundColor = App.COLOR_VERDE_PELTEVAN };
             
             //definir eventos
             botonBuscar.Clicked += ManejoEventoBuscar;
-            botonBuscar2.Clicked += ManejoEventoBuscar2;
+            botonEnviar.Clicked += ManejoEventoEnviar;
             //definir botones de recuperación
             this.botonRecuperar1 = new Button { Text = "Enviar a ", TextColor = Color.White, BackgroundColor = App.COLOR_NARANJA_PELTEVAN, IsVisible = false };
             this.botonRecuperar2 = new Button { Text = "Enviar a ", TextColor = Color.White, BackgroundColor = App.COLOR_AZUL_PELTEVAN, IsVisible = false };
@@ -115,7 +115,7 @@ namespace PELTEVAN
                                  FontSize=App.SIZE_TXT_MEDIANO
                              },
                              correo,
-                             botonBuscar2
+                             botonEnviar
                          }
                      }
                  }
@@ -133,7 +133,7 @@ namespace PELTEVAN
         public void HabilitarBotones()
         {
             botonBuscar.IsEnabled = true;
-            botonBuscar2.IsEnabled = true;
+            botonEnviar.IsEnabled = true;
             botonRecuperar1.IsEnabled = true;
             botonRecuperar2.IsEnabled = true;
         }
@@ -240,7 +240,7 @@ namespace PELTEVAN
         /// Buttons are turned back on right away because enviarCorreo is not awaited, so Enviar can
         /// be pressed again while a request is still pending.
         /// </summary>
-        private async void ManejoEventoBuscar2(object sender, EventArgs args)
+        private async void ManejoEventoEnviar(object sender, EventArgs args)
         {
             ((Button)sender).IsEnabled = false;
             //validar datos
