@@ -24,11 +24,11 @@ namespace PELTEVAN
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.Start
             };
-            // Assumes the current instance is a RegistroAudiovisual; any other page makes this
-            // cast throw.
+            // Removes the actor from the latest RegistroAudiovisual page, the one whose list
+            // shows this cell.
             botonEliminar.Clicked += (object sender, EventArgs e) =>
             {
-                ((RegistroAudiovisual)RegistroAudiovisual.GetCurrentInstance()).removeActor(this);
+                RegistroAudiovisual.GetCurrentInstance().removeActor(this);
             };
 
             Entry editTemp = new Entry { Placeholder = "* Nombres" };

@@ -122,7 +122,7 @@ namespace PELTEVAN
 			// page shown.
 			if (generals.Count == 0) {
 				// llama tarea asincronica
-				Task<String> result = syncTables (database, false);
+				syncTables (database, false);
 			}
 		}
 
@@ -210,13 +210,13 @@ namespace PELTEVAN
 				// The full option list appears only on the home page; other pages offer just About
 				// and Sign out.
 				if(principal.CurrentPage.GetType() == typeof(InicioPage)) {
-					respuesta = (String)await principal.DisplayActionSheet (LBL_BTN_MENU, 
+					respuesta = await principal.DisplayActionSheet (LBL_BTN_MENU, 
 						LBL_BTN_CANCEL, null, LBL_BTN_SINCRONIZAR,
 						LBL_BTN_OBRA_ARTIST, LBL_BTN_OBRA_AUDIO, 
 						LBL_BTN_ACTUALIZAR, LBL_BTN_PARAMETROS,
 						LBL_BTN_ACERCA, LBL_BTN_CERRAR);
 				}else {
-					respuesta = (String)await principal.DisplayActionSheet (LBL_BTN_MENU, 
+					respuesta = await principal.DisplayActionSheet (LBL_BTN_MENU, 
 						LBL_BTN_CANCEL, null, LBL_BTN_ACERCA, LBL_BTN_CERRAR);
 				}
 
@@ -226,7 +226,7 @@ namespace PELTEVAN
 					
 					// cerrar sesión
 					Sesion.GetInstance ().cerrarSesion ();
-					((InicioPage)InicioPage.GetPage ()).setLoginPage ();
+					InicioPage.GetPage ().setLoginPage ();
 					// Returns to the root so no registration page stays on the stack after signing
 					// out.
 					await InicioPage.GetPage ().Navigation.PopToRootAsync ();
@@ -244,7 +244,7 @@ namespace PELTEVAN
 				} else if (item == LBL_BTN_SINCRONIZAR) {
 
 					// sincronizar datos
-					await ((InicioPage)InicioPage.GetPage ()).actualizarSolicitudes();
+					await InicioPage.GetPage ().actualizarSolicitudes();
 
 				} else if (item == LBL_BTN_ACTUALIZAR) {
 
@@ -267,7 +267,7 @@ namespace PELTEVAN
 			} else {
 
 				// Signed-out users can only sync parameters or see About.
-				String respuesta = (String)await principal.DisplayActionSheet (LBL_BTN_MENU, 
+				String respuesta = await principal.DisplayActionSheet (LBL_BTN_MENU, 
 					LBL_BTN_CANCEL, null, LBL_BTN_PARAMETROS, LBL_BTN_ACERCA);
 				
 				// aqui se definen acciones
@@ -310,7 +310,7 @@ namespace PELTEVAN
 
 			// guarda en memoria locacl los datos
 			if (RegistroArtistico.instance != null) {
-				RegistroArtistico activaPage = (RegistroArtistico)RegistroArtistico.instance;
+				RegistroArtistico activaPage = RegistroArtistico.instance;
 				if (activaPage.solicitud != null) {
 					// The form fields are copied into the request before saving; the audiovisual
 					// branch saves its request as it stands.
@@ -322,7 +322,7 @@ namespace PELTEVAN
 
 			// guarda en memoria locacl los datos
 			if (RegistroAudiovisual.instance != null) {
-				RegistroAudiovisual activaPage = (RegistroAudiovisual)RegistroAudiovisual.instance;
+				RegistroAudiovisual activaPage = RegistroAudiovisual.instance;
 				if (activaPage.solicitud != null) {
 					DocRegAudiovisual doc = (DocRegAudiovisual)activaPage.solicitud;
 					database.PutMemoria ("SOL_AUDIO", doc);	

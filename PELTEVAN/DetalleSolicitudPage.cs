@@ -230,7 +230,7 @@ namespace PELTEVAN
                     solicitud.fechaRadicado = (long)((DateTime.Now.ToUniversalTime() - DocumentoFormato.epoch).TotalSeconds * 1000);
                     solicitud.numeroRadicado = strRadicado;
                     solicitud.estado = 0;
-                    ((InicioPage)(InicioPage.GetPage())).AgregarSolicitud(solicitud);
+                    InicioPage.GetPage().AgregarSolicitud(solicitud);
 
                     App.getInstance().indicadorOff();
                     PeltevanDatabase database = PeltevanDatabase.getInstance();

@@ -12,7 +12,7 @@ namespace PELTEVAN
     public class InicioPage : ContentPage
     {
         public static string MSG_ERROR_SINC = "Debe sincronizar los parámetros usando internet"; 
-        private static Page instance;
+        private static InicioPage instance;
 
         //main
         ListView listaSolicitudes;
@@ -442,7 +442,7 @@ namespace PELTEVAN
         /// Returns the single shared instance and shows the view that matches the current session
         /// state.
         /// </summary>
-        public static Page GetPage()
+        public static InicioPage GetPage()
         {
             if (instance == null)
             {
@@ -451,11 +451,11 @@ namespace PELTEVAN
 
             if (Sesion.GetInstance().Autenticado)
             {
-                ((InicioPage)instance).setMainPage();
+                instance.setMainPage();
             }
             else
             {
-                ((InicioPage)instance).setLoginPage();
+                instance.setLoginPage();
             }
 
             return instance;

@@ -17,7 +17,7 @@ namespace PELTEVAN
     /// </summary>
     public class RegistroArtistico : SolRegistro 
     {
-        public static Page instance = null;
+        public static RegistroArtistico instance = null;
         //campos
         Editor editDescr;
 
@@ -133,11 +133,11 @@ namespace PELTEVAN
             // comenzarAnterior to refill the form.
             if (antiguo == null) {
                 antiguo = new DocRegArtistico ();
-                ((RegistroArtistico)instance).solicitud = antiguo;
-                ((RegistroArtistico)instance).comenzar();
+                instance.solicitud = antiguo;
+                instance.comenzar();
             } else {
-                ((RegistroArtistico)instance).solicitud = antiguo;
-                ((RegistroArtistico)instance).comenzarAnterior();
+                instance.solicitud = antiguo;
+                instance.comenzarAnterior();
             }
 
             return instance;

@@ -22,7 +22,7 @@ namespace PELTEVAN
         public static string LBL_DIBUJOS_NO = "Dibujante";
         public static string LBL_DIBUJOS_OTRO = "Dibujante";
 
-        public static Page instance;
+        public static RegistroAudiovisual instance;
 
         private Editor editDescr;
 
@@ -603,7 +603,7 @@ this.direccionDibujante, this.telefonoDibujante,
             this.listaActores.HeightRequest = this.ModeloActores.Count * this.alturaCeldaActor;
         }
 
-        public static Page GetCurrentInstance()
+        public static RegistroAudiovisual GetCurrentInstance()
         {
             return instance;
         }
@@ -633,13 +633,13 @@ this.direccionDibujante, this.telefonoDibujante,
             if (antiguo == null)
             {
                 antiguo = new DocRegAudiovisual();
-                ((SolRegistro)RegistroAudiovisual.instance).solicitud = antiguo;
-                ((SolRegistro)RegistroAudiovisual.instance).comenzar();
+                RegistroAudiovisual.instance.solicitud = antiguo;
+                RegistroAudiovisual.instance.comenzar();
             }
             else
             {
-                ((SolRegistro)RegistroAudiovisual.instance).solicitud = antiguo;
-                ((SolRegistro)RegistroAudiovisual.instance).comenzarAnterior();
+                RegistroAudiovisual.instance.solicitud = antiguo;
+                RegistroAudiovisual.instance.comenzarAnterior();
             }
             return RegistroAudiovisual.instance;
         }

@@ -15,7 +15,7 @@ namespace PELTEVAN
         /// Holds the most recent page built by GetPage. Reiniciar writes personaActual through this
         /// field, so a page made any other way would reset a different object.
         /// </summary>
-        static Page instance = null;
+        static RegistroPage instance = null;
         private Button botonSiguiente;
         EntryHelp confirmaClave;
         EntryHelp clave;
@@ -264,11 +264,11 @@ namespace PELTEVAN
             nombres.Reiniciar();
             primerApellido.Reiniciar();
             segundoApellido.Reiniciar();
-            ((RegistroPage)instance).personaActual = new Persona();
+            instance.personaActual = new Persona();
             // Setting IsToggled raises Toggled only when the value changes. The next line
             // therefore copies the flag onto the new Persona explicitly.
             enviarBoletin.IsToggled = true;
-            ((RegistroPage)instance).personaActual.recibirBoletin = enviarBoletin.IsToggled;
+            instance.personaActual.recibirBoletin = enviarBoletin.IsToggled;
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace PELTEVAN
         public static Page GetPage()
         {
             instance = new RegistroPage();
-            ((RegistroPage)instance).Reiniciar();
+            instance.Reiniciar();
             return instance;
         }
     }

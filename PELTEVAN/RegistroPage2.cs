@@ -23,7 +23,7 @@ namespace PELTEVAN
         /// <summary>
         /// instancia de la página
         /// </summary>
-        private static Page instance;
+        private static RegistroPage2 instance;
         /// <summary>
         /// botón para enviar la siguiente informacion
         /// </summary>
@@ -641,7 +641,7 @@ namespace PELTEVAN
         {
             // A new page is built on every call and kept in the static instance field.
             instance = new RegistroPage2();
-            ((RegistroPage2)instance).Reiniciar(per);
+            instance.Reiniciar(per);
             return instance;
         }
 

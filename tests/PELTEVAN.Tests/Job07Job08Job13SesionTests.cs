@@ -66,7 +66,7 @@ namespace PELTEVAN.Tests
 				telefono.EsperarPagina("Solicitudes");
 				Telefono.EnPrincipal(() =>
 				{
-					var inicio = (InicioPage)InicioPage.GetPage();
+					var inicio = InicioPage.GetPage();
 					inicio.AgregarSolicitud(new Registro { numeroRadicado = "antigua", fechaRadicado = 1 });
 					inicio.AgregarSolicitud(new Registro { numeroRadicado = "igual", fechaRadicado = 1748822400000 });
 					inicio.AgregarSolicitud(new Registro { numeroRadicado = "nueva", fechaRadicado = 1800000000000 });
