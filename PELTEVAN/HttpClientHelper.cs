@@ -56,8 +56,7 @@ namespace PELTEVAN
             HttpResponseMessage response = await httpClient.PostAsync(service, new StringContent(json, Encoding.UTF8, "application/json"));
             if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.Created)
             {
-                string content = await response.Content.ReadAsStringAsync();
-                result = content;
+                result = await response.Content.ReadAsStringAsync();
             }
             return result;
         }
@@ -65,7 +64,6 @@ namespace PELTEVAN
         public async static Task<Persona> validarUsuario(string usuario, string clave)
         {
             Persona persona = null;
-            Persona result;
             try
             {
                 HttpClient httpClient = getHttpClient();
@@ -88,14 +86,12 @@ namespace PELTEVAN
             {
 
             }
-            result = persona;
-            return result;
+            return persona;
         }
 
         public async static Task<RespuestaRegUsuario> registrarUsuario(Persona persona)
         {
             RespuestaRegUsuario respuesta = null;
-            RespuestaRegUsuario result;
             try
             {
                 var service = new StringBuilder();
@@ -230,14 +226,12 @@ namespace PELTEVAN
             {
 
             }
-            result = respuesta;
-            return result;
+            return respuesta;
         }
 
         public async static Task<RespuestaRegUsuario> modificarUsuario(Persona persona)
         {
             RespuestaRegUsuario respuesta = null;
-            RespuestaRegUsuario result;
             try
             {
                 var service = new StringBuilder();
@@ -376,14 +370,12 @@ namespace PELTEVAN
             {
 
             }
-            result = respuesta;
-            return result;
+            return respuesta;
         }
 
         public async static Task<RespuestaRegUsuario> recuperarClaveDocumento(long tipoDocumento, string numeroDocumento)
         {
             RespuestaRegUsuario respuesta = null;
-            RespuestaRegUsuario result;
             try
             {
                 StringBuilder service = new StringBuilder(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/recuperar-contrasenia-por-documento?");
@@ -406,15 +398,13 @@ namespace PELTEVAN
             catch (Exception ex)
             {
             }
-            result = respuesta;
-            return result;
+            return respuesta;
 
         }
 
         public async static Task<List<string>> darCorreoPorDocumento(long tipoDocumento, string numeroDocumento)
         {
             List<string> respuesta = null;
-            List<string> result;
             try
             {
                 StringBuilder service = new StringBuilder(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/dar-correos-por-documento?");
@@ -437,15 +427,13 @@ namespace PELTEVAN
             catch (Exception ex)
             {
             }
-            result = respuesta;
-            return result;
+            return respuesta;
 
         }
 
         public async static Task<RespuestaRegUsuario> recuperarClaveCorreo(string correo)
         {
             RespuestaRegUsuario respuesta = null;
-            RespuestaRegUsuario result;
             try
             {
                 var service = new StringBuilder(HttpClientHelper.IP_SERVER_LOGIN + "/registration-hook/api/secure/jsonws/registro/recuperar-contrasenia-por-correo?");
@@ -468,14 +456,12 @@ namespace PELTEVAN
             {
 
             }
-            result = respuesta;
-            return result;
+            return respuesta;
         }
 
         public async static Task<List<Registro>> getSolicitudes(int PER_ID) 
         {
             List<Registro> respuesta = null;
-            List<Registro> result;
             try
             {                
                 string json = "{\"PER_ID\":" +PER_ID+ "}";
@@ -490,14 +476,12 @@ namespace PELTEVAN
             catch (Exception ex)
             {
             }
-            result = respuesta;
-            return result;
+            return respuesta;
         }
 
         public async static Task<SolicitudRegistrada> getSolicitudesRegistradas(int PER_ID) 
         {
             SolicitudRegistrada respuesta = null;
-            SolicitudRegistrada result;
             try
             {
                 string json = "{\"PER_ID\":" + PER_ID + "}";
@@ -512,8 +496,7 @@ namespace PELTEVAN
             catch (Exception ex)
             {
             }
-            result = respuesta;
-            return result;
+            return respuesta;
         }
     }
 }
