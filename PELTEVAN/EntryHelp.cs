@@ -69,7 +69,7 @@ namespace PELTEVAN
  
             error = new Label { Text = string.Empty, VerticalOptions = LayoutOptions.Fill,
                 HorizontalOptions = LayoutOptions.FillAndExpand, FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
-                TextColor = Color.FromHex("EB582F"), IsVisible = false};
+                TextColor = App.COLOR_NARANJA_PELTEVAN, IsVisible = false};
 
             horizontal = new StackLayout ();
             horizontal.Padding = 0;
@@ -96,7 +96,7 @@ namespace PELTEVAN
             horizontal.Children.Add(elemento);
             
             if(help != null) {
-                horizontal.Children.Add(new Button() { Text = "?", TextColor = Color.White, BackgroundColor = Color.FromHex("EB582F"),Command = new Command(() => {
+                horizontal.Children.Add(new Button() { Text = "?", TextColor = Color.White, BackgroundColor = App.COLOR_NARANJA_PELTEVAN,Command = new Command(() => {
                         // Reads help1 when tapped, so setHelp changes the alert text afterwards
                         // but cannot add a button that was not created here.
                         padre.DisplayAlert("Información", help1, "OK");
@@ -204,20 +204,20 @@ namespace PELTEVAN
             
             if(dato.GetType() == typeof(Entry)) {
                 Entry entry = (Entry) this.dato;
-                if(entry.Text == null || entry.Text.ToString() == null) {
+                if(entry.Text == null) {
                     return string.Empty;
                 }
-                return entry.Text.ToString();
+                return entry.Text;
             } else if(dato.GetType() == typeof(Picker)) {
                 Picker entry = (Picker)dato;
                 if(entry.SelectedIndex >= 0)
-                    return entry.Items[entry.SelectedIndex].ToString();
+                    return entry.Items[entry.SelectedIndex];
             } else if(dato.GetType() == typeof(Editor)) {
                 Editor entry = (Editor) this.dato;
-                if(entry.Text == null || entry.Text.ToString() == null) {
+                if(entry.Text == null) {
                     return string.Empty;
                 }
-                return entry.Text.ToString();
+                return entry.Text;
             } else if(dato.GetType() == typeof(DatePicker)) {
                 DatePicker entry = (DatePicker) this.dato;
                 return entry.Date;
@@ -234,25 +234,21 @@ namespace PELTEVAN
         public void UpperCase () {
             if(dato.GetType() == typeof(Entry)) {
                 Entry entry = (Entry) this.dato;
-                if(entry.Text != null && entry.Text.ToString() != null && entry.Text.Length > 0) {
-                    string temp = entry.Text;
-                    char[] arr = temp.ToCharArray();
+                if(entry.Text != null && entry.Text.Length > 0) {
+                    char[] arr = entry.Text.ToCharArray();
 
                     for(int i = 0; i < arr.Length; i ++) {
-                        char ch = Char.ToUpper(arr[i]);
-                        arr[i]= ch;
+                        arr[i] = Char.ToUpper(arr[i]);
                     }
                     entry.Text = new string(arr);
                 }
             } else if(dato.GetType() == typeof(Editor)) {
                 Editor entry = (Editor) dato;
-                if(entry.Text != null && entry.Text.ToString() != null && entry.Text.Length > 0) {
-                    string temp = entry.Text;
-                    char[] arr = temp.ToCharArray();
+                if(entry.Text != null && entry.Text.Length > 0) {
+                    char[] arr = entry.Text.ToCharArray();
 
                     for(int i = 0; i < arr.Length; i ++) {
-                        char ch = Char.ToUpper(arr[i]);
-                        arr[i]= ch;
+                        arr[i] = Char.ToUpper(arr[i]);
                     }
                     entry.Text = new string(arr);
                 }
@@ -278,21 +274,21 @@ namespace PELTEVAN
             if(dato.GetType() == typeof(Entry) || dato.GetType() == typeof(Editor)) {
                 if(dato.GetType() == typeof(Entry)) {
                     Entry entry = (Entry) this.dato;
-                    if(entry.Text == null || entry.Text.ToString() == null) {
+                    if(entry.Text == null) {
                         cadena = string.Empty;
                     } else {
-                        cadena = entry.Text.ToString();
+                        cadena = entry.Text;
                     }
                 } else {
                     Editor entry = (Editor) this.dato;
-                    if(entry.Text == null || entry.Text.ToString() == null) {
+                    if(entry.Text == null) {
                         cadena = string.Empty;
                     } else {
-                        cadena = entry.Text.ToString();
+                        cadena = entry.Text;
                     }
                 }
                 // Length counts untrimmed text, so trailing spaces count towards the limit.
-                if(maxSize != null && maxSize != null && cadena.Length > ((int) maxSize)) {
+                if(maxSize != null && cadena.Length > maxSize) {
                     MostrarError("Tamaño máximo: " + maxSize + ", actual: " + cadena.Length);
                     return false;
                 }
