@@ -20,17 +20,12 @@ namespace PELTEVAN.Droid
 
 		public SQLite.SQLiteConnection GetConnection()
 		{
-			var sqliteFilename = DatabasePath;
-			var path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-			var fullPath = System.IO.Path.Combine(path, sqliteFilename);
 			// The second argument, true, makes SQLite-net store DateTime values as ticks.
-			var conn = new SQLite.SQLiteConnection(fullPath, true);
-			return conn;
+			return new SQLite.SQLiteConnection(DatabasePath, true);
 		}
 
 		/// <summary>
-		/// This is rebuilt on each access, so both members name the same file in the app's personal
-		/// folder.
+		/// PELTEVAN.db3 in the app's personal folder, worked out anew on each access.
 		/// </summary>
 		public string DatabasePath {
 			get { 

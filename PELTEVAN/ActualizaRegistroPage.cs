@@ -291,7 +291,7 @@ namespace PELTEVAN
 			LUGAR ciudad = listLUGAR.Find ((lugar) => lugar.LUG_ID == Convert.ToInt16 (personaActual.lugar));
 
 			if (ciudad != null) {
-				PAISES pais2 = listPAISES.Find ((p1) => p1.PAI_ID == Convert.ToInt16(ciudad.LUG_PAI));
+				PAISES pais2 = listPAISES.Find ((p1) => p1.PAI_ID == ciudad.LUG_PAI);
 
 				// Setting the country fills the city list. The stored city name is then set on top
 				// of that.
@@ -428,10 +428,8 @@ namespace PELTEVAN
 				listTIPOSDOCUMENTO = database.GetTabla<TIPOSDOCUMENTO> ("TIPOSDOCUMENTO", "TDO_NOM");
 			}
 
-			IEnumerator<TIPOSDOCUMENTO> enumTDoc = listTIPOSDOCUMENTO.GetEnumerator ();
 			if (colombiano) {
-				while (enumTDoc.MoveNext ()) {
-					TIPOSDOCUMENTO elemento = enumTDoc.Current;
+				foreach (TIPOSDOCUMENTO elemento in listTIPOSDOCUMENTO) {
 					// The filter works on substrings of the lowercased name. Any document type
 					// whose name contains "dula" is offered to Colombians, and "pasap" to everyone
 					// else.
@@ -440,8 +438,7 @@ namespace PELTEVAN
 					}
 				}
 			} else {
-				while (enumTDoc.MoveNext ()) {
-					TIPOSDOCUMENTO elemento = enumTDoc.Current;
+				foreach (TIPOSDOCUMENTO elemento in listTIPOSDOCUMENTO) {
 					if (elemento.TDO_NOM.ToLower ().Contains ("pasap")) {
 						picker.Items.Add (elemento.TDO_NOM);
 					}

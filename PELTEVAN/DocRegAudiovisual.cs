@@ -117,11 +117,9 @@ namespace PELTEVAN
             {
                 // Actors get only names and surnames, written inline rather than through
                 // Persona.darResumen, and are numbered from 1 in list order.
-                IEnumerator<Persona> actE = actores.GetEnumerator();
                 int count = 1;
-                while (actE.MoveNext())
+                foreach (Persona act in actores)
                 {
-                    Persona act = actE.Current;
                     String add = string.Empty;
                     add += "<div style='" + CSS_BORDE + "'>";
                     add += "<div style='" + CSS_DIV + "'>";

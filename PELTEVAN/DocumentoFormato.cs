@@ -61,11 +61,9 @@ namespace PELTEVAN
             html += "<div style='" + DocumentoFormato.CSS_DIV + "'>";
             html += "<p style='" + DocumentoFormato.CSS_TITULO + "'><b>Archivos de devolucion</b></p>";
 
-            IEnumerator<string> devolucionesE = devoluciones.GetEnumerator();
             int count = 1;
-            while (devolucionesE.MoveNext())
+            foreach (string url in devoluciones)
             {
-                string url = devolucionesE.Current;
                 // Links are numbered from 1 in list order, so "Documento 2" is always the second
                 // entry.
                 html += "<a href=\"" + WebUtility.HtmlEncode(url) + "\">Documento " + count + "</a><br/>";
@@ -84,8 +82,7 @@ namespace PELTEVAN
             // fechaRadicado is in epoch milliseconds; integer division drops the sub-second part,
             // e.g. 1500000000123 becomes 1500000000 s, 2017/07/14 UTC.
             DateTime dt = epoch.AddSeconds(this.fechaRadicado / 1000);
-            String str = dt.ToString("yyyy/MM/dd");
-            return str;
+            return dt.ToString("yyyy/MM/dd");
         }
 
         /// <summary>

@@ -59,16 +59,14 @@ namespace PELTEVAN
             BotonNuevaSolArtist.Clicked+= async (sender, e) =>
             {
                ((Button)sender).IsEnabled = false;
-                Task tsk1 = Navigation.PushAsync(RegistroArtistico.GetPage());
-                await tsk1;
+                await Navigation.PushAsync(RegistroArtistico.GetPage());
             };
 
             BotonNuevaSolAudiov = new Button { Text = App.LBL_BTN_OBRA_AUDIO2, TextColor = Color.White, BackgroundColor = App.COLOR_AZUL_PELTEVAN, HorizontalOptions = LayoutOptions.FillAndExpand };
             BotonNuevaSolAudiov.Clicked += async (sender, e) =>
             {
                ((Button)sender).IsEnabled = false;
-                Task tsk1 = Navigation.PushAsync(RegistroAudiovisual.GetPage());
-                await tsk1;
+                await Navigation.PushAsync(RegistroAudiovisual.GetPage());
             };
 
             ModeloSolicitudes = new ObservableCollection<DocumentoFormato>();
@@ -134,9 +132,7 @@ namespace PELTEVAN
 			login = new EntryHelp(this, new Entry { Placeholder = "Correo" }, true);
 			clave = new EntryHelp(this, new Entry { Placeholder = "Clave", IsPassword = true }, true);
 
-            var scroll = new ScrollView();
-            
-            paginaLogin = scroll;
+            paginaLogin = new ScrollView();
 
             paginaLogin.Content = new StackLayout
             {

@@ -118,11 +118,11 @@ namespace PELTEVAN
 
                 DeleteMemoria();
 
-                var serializer = Newtonsoft.Json.JsonConvert.SerializeObject(valor);
+                var json = Newtonsoft.Json.JsonConvert.SerializeObject(valor);
 
                 var m = new Memoria();
                 m.llave = llave;
-                m.valor = serializer;
+                m.valor = json;
                 databaseCon.InsertOrReplace(m);
             }
             catch (Exception exc){

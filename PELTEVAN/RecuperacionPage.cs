@@ -267,12 +267,9 @@ namespace PELTEVAN
             {
                 if (posicion == pestania)
                 {
-                    ContentPage contenedor;
-                    contenedor = (ContentPage)tab;
-                    ScrollView scroll;
-                    scroll = (ScrollView)contenedor.Content;
-                    StackLayout layout;
-                    layout = (StackLayout)scroll.Content;
+                    ContentPage contenedor = (ContentPage)tab;
+                    ScrollView scroll = (ScrollView)contenedor.Content;
+                    StackLayout layout = (StackLayout)scroll.Content;
                     IList<View> listaView = layout.Children;
                     foreach (View componente in listaView)
                     {
@@ -292,7 +289,7 @@ namespace PELTEVAN
 
             }
 
-            return errores == 0 ? true : false;
+            return errores == 0;
         }
         static Page instance = null;
         /// <summary>

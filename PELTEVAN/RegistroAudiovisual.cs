@@ -593,8 +593,8 @@ this.direccionDibujante, this.telefonoDibujante,
             this.pickerAnio.SelectedIndex = this.pickerAnio.Items.IndexOf("" + this.anioActual);
             this.pickerGenero.SelectedIndex = -1;
             this.editDuracionHora.Value = this.editDuracionHora.Minimum;
-            this.editDuracionMinuto.Value = this.editDuracionMinuto.Minimum; ;
-            this.editDuracionSegundo.Value = this.editDuracionSegundo.Minimum; ;
+            this.editDuracionMinuto.Value = this.editDuracionMinuto.Minimum;
+            this.editDuracionSegundo.Value = this.editDuracionSegundo.Minimum;
             this.switcherGuionista.IsToggled = true;
             TogglePersona(0, false);
             TogglePersona(1, false);
@@ -815,11 +815,9 @@ this.direccionDibujante, this.telefonoDibujante,
 
             // The actors are copied into a new list, so later edits to the ListView's collection
             // do not change the saved list. The Persona objects themselves are still shared.
-            IEnumerator<Persona> obLista = this.ModeloActores.GetEnumerator();
             old.actores = new List<Persona>();
-            while (obLista.MoveNext())
+            foreach (Persona persona in this.ModeloActores)
             {
-                Persona persona = obLista.Current;
                 old.actores.Add(persona);
             }
         }
@@ -872,11 +870,9 @@ this.direccionDibujante, this.telefonoDibujante,
                 incompletos++;
             }
 
-            IEnumerator<Persona> obLista = this.ModeloActores.GetEnumerator();
             bool listaIncompleta = false;
-            while (obLista.MoveNext())
+            foreach (Persona obj in this.ModeloActores)
             {
-                Persona obj = obLista.Current;
                 // Actors added with the button start with empty strings, so Trim never sees null
                 // here. Actors loaded from a saved request with a null name would throw at this
                 // point.
