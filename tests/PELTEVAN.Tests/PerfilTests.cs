@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job12PerfilTests
+	public class PerfilTests
 	{
 		[Fact]
 		public void ActualizarDatosPersonales_MuestraEnviaYGuarda()

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job02Job03MenuTests
+	public class MenuTests
 	{
 		[Fact]
 		public void SincronizarParametros_AvisaExitoYErrorSinServidor()

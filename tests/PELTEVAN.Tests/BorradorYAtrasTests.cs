@@ -7,7 +7,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job14Job15BorradorYAtrasTests
+	public class BorradorYAtrasTests
 	{
 		[Fact]
 		public void Borrador_SeGuardaAlPausarYSeReabreConElArchivoElegido()

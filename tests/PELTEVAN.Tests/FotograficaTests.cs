@@ -6,7 +6,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job09FotograficaTests
+	public class FotograficaTests
 	{
 		[Fact]
 		public void ObraFotografica_DesdeElMenuHastaRadicada()
@@ -34,7 +34,7 @@ namespace PELTEVAN.Tests
 				Assert.Contains("ROJAS", html);
 				Assert.Contains("atardecer.jpg", html);
 				string radicado = telefono.EnviarSolicitud();
-				var primera = Job04IngresoTests.Lista(telefono).First();
+				var primera = IngresoTests.Lista(telefono).First();
 				Assert.Equal(radicado, primera.numeroRadicado);
 				Assert.Equal("En trámite", primera.TextoEstado);
 

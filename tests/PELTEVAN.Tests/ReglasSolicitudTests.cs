@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job09Job10ReglasTests
+	public class ReglasSolicitudTests
 	{
 		static void Adjuntar(Telefono telefono, string archivo, string mensaje)
 		{

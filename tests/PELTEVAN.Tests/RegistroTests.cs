@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job05RegistroTests
+	public class RegistroTests
 	{
 		/// <summary>From the login page through the conditions and step 1, with one mistake the form catches.</summary>
 		static void PasoUno(Telefono telefono, string correo)

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job01InicioTests
+	public class InicioTests
 	{
 		[Fact]
 		public void SinServidor_MuestraBienvenidoYElMenuSinSesion()

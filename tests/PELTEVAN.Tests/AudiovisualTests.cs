@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job10AudiovisualTests
+	public class AudiovisualTests
 	{
 		[Fact]
 		public void ObraAudiovisual_DesdeElMenuHastaRadicada()
@@ -50,7 +50,7 @@ namespace PELTEVAN.Tests
 
 				telefono.Tocar("Finalizar");
 				string radicado = telefono.EnviarSolicitud();
-				Assert.Equal(radicado, Job04IngresoTests.Lista(telefono).First().numeroRadicado);
+				Assert.Equal(radicado, IngresoTests.Lista(telefono).First().numeroRadicado);
 				var enServidor = Servidor.Solicitudes(1001, "audiovisuales").Single(s => (string)s["numeroRadicado"] == radicado);
 				Assert.Equal("LA MONTAÑA", (string)enServidor["titulo"]);
 				Assert.Equal("Ficción", (string)enServidor["genero"]["ELE_NOM"]);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job06RecuperacionTests
+	public class RecuperacionTests
 	{
 		[Fact]
 		public void OlvideMiClave_PorDocumentoYPorCorreo()

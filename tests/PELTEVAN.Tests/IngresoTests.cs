@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job04IngresoTests
+	public class IngresoTests
 	{
 		public static List<DocumentoFormato> Lista(Telefono telefono)
 		{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job07Job08Job13SesionTests
+	public class SesionTests
 	{
 		[Fact]
 		public void UsuarioQueVuelve_AbreEnSolicitudesConSuAyuda()
@@ -15,7 +15,7 @@ namespace PELTEVAN.Tests
 			using (var telefono = new Telefono())
 			{
 				telefono.EsperarPagina("Solicitudes");
-				Assert.Equal(4, Job04IngresoTests.Lista(telefono).Count);
+				Assert.Equal(4, IngresoTests.Lista(telefono).Count);
 				telefono.Tocar("?");
 				Assert.StartsWith("Toque una solicitud", Telefono.EsperarDialogo("Información").Message);
 				Telefono.Responder("OK");
@@ -29,12 +29,12 @@ namespace PELTEVAN.Tests
 			{
 				telefono.IniciarSesion(Servidor.CORREO, Servidor.CLAVE);
 				telefono.EsperarPagina("Solicitudes");
-				int antes = Job04IngresoTests.Lista(telefono).Count;
+				int antes = IngresoTests.Lista(telefono).Count;
 				string radicado = Servidor.Radicar("Desde otro equipo");
 				telefono.AbrirMenu();
 				Telefono.Responder(App.LBL_BTN_SINCRONIZAR);
 				telefono.EsperarPagina("Solicitudes");
-				var lista = Job04IngresoTests.Lista(telefono);
+				var lista = IngresoTests.Lista(telefono);
 				Assert.Equal(antes + 1, lista.Count);
 				Assert.Equal(radicado, lista[0].numeroRadicado);
 				Assert.Equal(lista.Count, lista.Select(s => s.numeroRadicado).Distinct().Count());
@@ -72,7 +72,7 @@ namespace PELTEVAN.Tests
 					inicio.AgregarSolicitud(new Registro { numeroRadicado = "nueva", fechaRadicado = 1800000000000 });
 				});
 				Assert.Equal(new[] { "nueva", "2025-000187", "igual", "2025-000142", "2025-000101", "2024-000977", "antigua" },
-					Job04IngresoTests.Lista(telefono).Select(s => s.numeroRadicado));
+					IngresoTests.Lista(telefono).Select(s => s.numeroRadicado));
 			}
 		}
 

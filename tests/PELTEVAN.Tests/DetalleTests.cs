@@ -6,12 +6,12 @@ using Xunit;
 
 namespace PELTEVAN.Tests
 {
-	public class Job11DetalleTests
+	public class DetalleTests
 	{
 		static void Abrir(Telefono telefono, string radicado)
 		{
 			var lista = telefono.Buscar<ListView>(l => true);
-			var solicitud = Job04IngresoTests.Lista(telefono).Single(s => s.numeroRadicado == radicado);
+			var solicitud = IngresoTests.Lista(telefono).Single(s => s.numeroRadicado == radicado);
 			Telefono.EnPrincipal(() => lista.SelectedItem = solicitud);
 			telefono.Buscar<Button>(b => b.Text == "Regresar");
 		}
